@@ -1,0 +1,65 @@
+using ConquerTheWorld.Localization;
+using ConquerTheWorld.Models;
+using ConquerTheWorld.Resx;
+using System.Collections.Generic;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace ConquerTheWorld
+{
+    public partial class App : Application
+    {
+        public static string DbName { get; set; } = "portfoycity.db3";
+        public static string BackPage { get; set; } = "SelectCountryPage";
+        public static string Nckname { get; set; } 
+        public static List<NickNames> ListNickName { get; set; } = new List<NickNames>();
+        public static bool WarPageWaitGifReload { get; set; } = true;
+        public static List<Country> _LCList{ get; set; } = new List<Country>();
+        /// <summary>
+        /// These static initializers run before the constructor sets AppResources.Culture, so these
+        /// texts come from whatever culture is current when the type initializes.
+        /// </summary>
+        public static string Popupcoinadsdetail { get; set; } = AppResources.GenelCoinAciklama1 + AppResources.GenelCoinAciklama2;
+        public static int WatchAdsCoin { get; set; } = 100;
+        public static int DailyWarCoin { get; set; } = 100;
+        public static int DailyAdsCoin { get; set; } = 100;
+        public static string Popupcoinadsbuttonloading { get; set; } = AppResources.GenelBekleyin;
+        public static string Popupcoinadsbuttonloadingnotinternet { get; set; } = AppResources.GenelInternetYok;
+        public static string Popuploadinggeneral { get; set; } = AppResources.GenelLutfenBekleyiniz + "...";
+        public static double ScreenW{ get; set; } = 0;
+        public static double ScreenH { get; set; } = 0;
+        public static int RLWarMaxH { get; set; } = 0;
+        public static int RLWarMaxW { get; set; } = 0;
+        public static int EmojiHW { get; set; } = 50;
+        public static int CoinRate { get; set; } = 1;
+        public static string AppCltr { get; set; } = "eng";
+        public static string CoinDevId { get; set; } = "YOUR_DEVELOPER_ID";
+        public App()
+        {   
+            // This loads the App.xaml styles before any page can look them up.
+            InitializeComponent();
+            // SetLocale runs first so GetCurrentCultureInfo returns the culture it applied.
+            DependencyService.Get<ILocalize>().SetLocale();
+            var cInfo = DependencyService.Get<ILocalize>().GetCurrentCultureInfo();
+            AppResources.Culture = cInfo;
+            // Only the exact name "tr-TR" switches to "tr"; every other culture keeps "eng".
+            if (cInfo.Name == "tr-TR")
+                AppCltr = "tr";
+            // This page is created after AppResources.Culture is set, so its texts resolve in that
+            // culture.
+            MainPage = new Setup();
+        }
+
+        protected override void OnStart()
+        {            
+        }
+
+        protected override void OnSleep()
+        {
+        }
+
+        protected override void OnResume()
+        {
+        }
+    }
+}

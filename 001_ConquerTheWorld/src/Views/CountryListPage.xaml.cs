@@ -1,0 +1,799 @@
+using System;
+using System.Linq;
+using Xamarin.Forms;
+using Xamarin.Forms.Internals;
+using Xamarin.Forms.Xaml;
+using Plugin.InAppBilling;
+using Plugin.InAppBilling.Abstractions;
+using Plugin.LocalNotifications;
+using ConquerTheWorld.Services;
+
+namespace ConquerTheWorld.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class CountryListPage : ContentPage
+    {
+        private void InitializeComponent()
+        {
+            var popUpTextColor = Color.FromHex("#ECEFF1");
+            var lineColor = Color.FromHex("#B0BEC5");
+            var popUpColor = Color.FromHex("#90A4AE");
+            var closeColor = Color.FromHex("#80DEEA");
+            var buyColor = Color.FromHex("#81C784");
+
+            BackgroundColor = Color.FromHex("#607D8B");
+
+            var mainGrid = new Grid { Padding = new Thickness(10, 5, 10, 5) };
+            mainGrid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(35) });
+            mainGrid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(2) });
+            mainGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Star });
+            mainGrid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(2) });
+            mainGrid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(35) });
+
+            // Profile counters
+            var headerGrid = new Grid { Padding = new Thickness(0) };
+            var headerColumns = new[]
+            {
+                GridLength.Auto, GridLength.Auto, new GridLength(10),
+                GridLength.Auto, GridLength.Auto, new GridLength(10),
+                GridLength.Auto, GridLength.Auto, new GridLength(10),
+                GridLength.Auto, GridLength.Auto, new GridLength(10),
+                GridLength.Auto, GridLength.Auto, GridLength.Star,
+                GridLength.Auto, GridLength.Auto
+            };
+            foreach (var width in headerColumns)
+                headerGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = width });
+
+            lblprofileemojivhappy = CreateCounterLabel("0");
+            lblprofileemojihappy = CreateCounterLabel("1");
+            lblprofileemojiunstable = CreateCounterLabel("2");
+            lblprofileemojisad = CreateCounterLabel("3");
+            lblprofileemojivsad = CreateCounterLabel("4");
+            lblprofilecoin = CreateCounterLabel("");
+            lblprofilecoin.HorizontalTextAlignment = TextAlignment.End;
+
+            headerGrid.Children.Add(CreateEmojiImage("emojivhappy.png"), 0, 0);
+            headerGrid.Children.Add(lblprofileemojivhappy, 1, 0);
+            headerGrid.Children.Add(new Label { Text = "" }, 2, 0);
+            headerGrid.Children.Add(CreateEmojiImage("emojihappy.png"), 3, 0);
+            headerGrid.Children.Add(lblprofileemojihappy, 4, 0);
+            headerGrid.Children.Add(new Label(), 5, 0);
+            headerGrid.Children.Add(CreateEmojiImage("emojiunstable.png"), 6, 0);
+            headerGrid.Children.Add(lblprofileemojiunstable, 7, 0);
+            headerGrid.Children.Add(new Label { Text = "" }, 8, 0);
+            headerGrid.Children.Add(CreateEmojiImage("emojisad.png"), 9, 0);
+            headerGrid.Children.Add(lblprofileemojisad, 10, 0);
+            headerGrid.Children.Add(new Label { Text = "" }, 11, 0);
+            headerGrid.Children.Add(CreateEmojiImage("emojivsad.png"), 12, 0);
+            headerGrid.Children.Add(lblprofileemojivsad, 13, 0);
+            headerGrid.Children.Add(new Label { Text = "" }, 14, 0);
+
+            var coinButton = new ImageButton
+            {
+                Source = "coin.png",
+                HeightRequest = 24,
+                WidthRequest = 24,
+                Aspect = Aspect.AspectFit,
+                HorizontalOptions = LayoutOptions.End,
+                BackgroundColor = Color.Transparent
+            };
+            coinButton.Clicked += onPopUpCoinShow;
+            headerGrid.Children.Add(coinButton, 15, 0);
+            headerGrid.Children.Add(lblprofilecoin, 16, 0);
+            mainGrid.Children.Add(headerGrid, 0, 0);
+
+            mainGrid.Children.Add(CreateLine(), 0, 1);
+
+            // War list
+            var listHeader = new Grid { Padding = new Thickness(5) };
+            listHeader.RowDefinitions.Add(new RowDefinition { Height = new GridLength(25) });
+            listHeader.Children.Add(CreateListHeaderLabel(Localization.Resources.CLPMucadele, TextAlignment.Start), 0, 0);
+            listHeader.Children.Add(CreateListHeaderLabel(Localization.Resources.CLPTarih, TextAlignment.Center), 1, 0);
+            listHeader.Children.Add(CreateListHeaderLabel(Localization.Resources.CLPDurum, TextAlignment.End), 2, 0);
+
+            lstWars = new ListView
+            {
+                HasUnevenRows = true,
+                Header = listHeader,
+                ItemTemplate = new DataTemplate(LoadWarItemTemplate)
+            };
+            lstWars.SetBinding(ListView.ItemsSourceProperty, ".");
+            lstWars.ItemSelected += LstWars_ItemSelected;
+
+            var listLayout = new StackLayout { Padding = new Thickness(0) };
+            listLayout.Children.Add(lstWars);
+            mainGrid.Children.Add(listLayout, 0, 2);
+
+            mainGrid.Children.Add(CreateLine(), 0, 3);
+
+            // Footer
+            var footerGrid = new Grid { Padding = new Thickness(0) };
+            footerGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
+            footerGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
+            footerGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(36) });
+
+            var infoButton = new ImageButton
+            {
+                Source = "info.png",
+                BackgroundColor = Color.Transparent,
+                HeightRequest = 30,
+                WidthRequest = 30,
+                Aspect = Aspect.AspectFit
+            };
+            infoButton.Clicked += onPopUpInfoShow;
+            footerGrid.Children.Add(infoButton, 0, 0);
+            footerGrid.Children.Add(new Label(), 1, 0);
+
+            var backButton = new ImageButton
+            {
+                BackgroundColor = Color.Transparent,
+                Source = "back.png",
+                HeightRequest = 32,
+                WidthRequest = 32,
+                Aspect = Aspect.AspectFit,
+                HorizontalOptions = LayoutOptions.End
+            };
+            backButton.Clicked += onClickBack;
+            footerGrid.Children.Add(backButton, 2, 0);
+            mainGrid.Children.Add(footerGrid, 0, 4);
+
+            // Info pop-up
+            PopUpInfo = CreatePopUp(400, 200);
+            PopUpInfo.RowDefinitions.Add(new RowDefinition { Height = new GridLength(35) });
+            PopUpInfo.RowDefinitions.Add(new RowDefinition { Height = GridLength.Star });
+            PopUpInfo.RowDefinitions.Add(new RowDefinition { Height = new GridLength(35) });
+            PopUpInfo.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
+            PopUpInfo.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
+
+            PopUpInfo.Children.Add(CreatePopUpTitle(Localization.Resources.GenelBaslikBilgilendirme), 0, 2, 0, 1);
+
+            var infoImageLayout = new StackLayout
+            {
+                Padding = new Thickness(5),
+                VerticalOptions = LayoutOptions.CenterAndExpand,
+                HorizontalOptions = LayoutOptions.CenterAndExpand
+            };
+            infoImageLayout.Children.Add(new Image { Source = "emojivhappy.png", WidthRequest = 80 });
+            PopUpInfo.Children.Add(infoImageLayout, 0, 1);
+
+            lblDetailText = CreatePopUpText();
+            var infoTextLayout = new StackLayout
+            {
+                Padding = new Thickness(5),
+                VerticalOptions = LayoutOptions.CenterAndExpand,
+                HorizontalOptions = LayoutOptions.CenterAndExpand
+            };
+            infoTextLayout.Children.Add(new ScrollView { Content = lblDetailText });
+            PopUpInfo.Children.Add(infoTextLayout, 1, 1);
+
+            var infoOkButton = CreatePopUpButton(Localization.Resources.GenelButonTamam, closeColor, 90);
+            infoOkButton.HorizontalOptions = LayoutOptions.Center;
+            infoOkButton.Clicked += onPopUpInfoHide;
+            PopUpInfo.Children.Add(infoOkButton, 0, 2, 2, 3);
+
+            mainGrid.Children.Add(PopUpInfo, 0, 1, 0, 5);
+
+            // Coin pop-up
+            PopUpCoin = CreatePopUp(400, 200);
+            PopUpCoin.RowDefinitions.Add(new RowDefinition { Height = new GridLength(35) });
+            PopUpCoin.RowDefinitions.Add(new RowDefinition { Height = GridLength.Star });
+            PopUpCoin.RowDefinitions.Add(new RowDefinition { Height = new GridLength(35) });
+            PopUpCoin.RowDefinitions.Add(new RowDefinition { Height = new GridLength(35) });
+            PopUpCoin.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
+            PopUpCoin.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
+
+            PopUpCoin.Children.Add(CreatePopUpTitle("Coin"), 0, 2, 0, 1);
+
+            lblpopupcoindetail = CreatePopUpText();
+            var coinTextLayout = new StackLayout
+            {
+                Padding = new Thickness(5),
+                VerticalOptions = LayoutOptions.CenterAndExpand,
+                HorizontalOptions = LayoutOptions.CenterAndExpand
+            };
+            coinTextLayout.Children.Add(new ScrollView { Content = lblpopupcoindetail });
+            PopUpCoin.Children.Add(coinTextLayout, 0, 2, 1, 2);
+
+            var coinButtonsLayout = new StackLayout
+            {
+                Padding = new Thickness(5),
+                Orientation = StackOrientation.Horizontal,
+                HorizontalOptions = LayoutOptions.CenterAndExpand,
+                HeightRequest = 35
+            };
+
+            var coinPayButton = CreatePopUpButton(Localization.Resources.GenelCoinSatinAl, closeColor, 100);
+            coinPayButton.Clicked += onPopUpCoinPay;
+            coinPayButton.VerticalOptions = LayoutOptions.Center;
+            coinPayButton.HorizontalOptions = LayoutOptions.Center;
+            coinPayButton.HeightRequest = 30;
+            coinButtonsLayout.Children.Add(coinPayButton);
+
+            btnpopupcoinads = CreatePopUpButton(Localization.Resources.GenelCoinReklamIzle, Color.Yellow, 100);
+            btnpopupcoinads.TextColor = Color.Gray;
+            btnpopupcoinads.Clicked += onPopUpCoinAds;
+            btnpopupcoinads.VerticalOptions = LayoutOptions.Center;
+            btnpopupcoinads.HorizontalOptions = LayoutOptions.Center;
+            btnpopupcoinads.HeightRequest = 30;
+            coinButtonsLayout.Children.Add(btnpopupcoinads);
+
+            PopUpCoin.Children.Add(coinButtonsLayout, 0, 2, 2, 3);
+
+            var coinCloseButton = CreatePopUpButton(Localization.Resources.GenelKapat, closeColor, 90);
+            coinCloseButton.HorizontalOptions = LayoutOptions.Center;
+            coinCloseButton.Clicked += onPopUpCoinHide;
+            PopUpCoin.Children.Add(coinCloseButton, 0, 2, 3, 4);
+
+            mainGrid.Children.Add(PopUpCoin, 0, 1, 0, 5);
+
+            // Coin store pop-up
+            PopUpCoinBuy = CreatePopUp(400, 200);
+            PopUpCoinBuy.RowDefinitions.Add(new RowDefinition { Height = new GridLength(35) });
+            PopUpCoinBuy.RowDefinitions.Add(new RowDefinition { Height = GridLength.Star });
+            PopUpCoinBuy.RowDefinitions.Add(new RowDefinition { Height = new GridLength(20) });
+            PopUpCoinBuy.RowDefinitions.Add(new RowDefinition { Height = new GridLength(20) });
+            PopUpCoinBuy.RowDefinitions.Add(new RowDefinition { Height = new GridLength(30) });
+            PopUpCoinBuy.RowDefinitions.Add(new RowDefinition { Height = new GridLength(35) });
+            PopUpCoinBuy.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
+            PopUpCoinBuy.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
+            PopUpCoinBuy.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
+
+            PopUpCoinBuy.Children.Add(CreatePopUpTitle(Localization.Resources.GenelCoinSatinAl), 0, 3, 0, 1);
+
+            lblpopupcoinbuyproduct1 = CreateProductLabel("1000 coin");
+            lblpopupcoinbuyproductprice1 = CreateProductLabel("");
+            PopUpCoinBuy.Children.Add(CreateCoinImageLayout(), 0, 1);
+            PopUpCoinBuy.Children.Add(lblpopupcoinbuyproduct1, 0, 2);
+            PopUpCoinBuy.Children.Add(lblpopupcoinbuyproductprice1, 0, 3);
+            PopUpCoinBuy.Children.Add(CreateBuyButtonLayout(onPopUpCoinBuy1), 0, 4);
+
+            lblpopupcoinbuyproduct2 = CreateProductLabel("5000 coin");
+            lblpopupcoinbuyproductprice2 = CreateProductLabel("");
+            PopUpCoinBuy.Children.Add(CreateCoinImageLayout(), 1, 1);
+            PopUpCoinBuy.Children.Add(lblpopupcoinbuyproduct2, 1, 2);
+            PopUpCoinBuy.Children.Add(lblpopupcoinbuyproductprice2, 1, 3);
+            PopUpCoinBuy.Children.Add(CreateBuyButtonLayout(onPopUpCoinBuy2), 1, 4);
+
+            lblpopupcoinbuyproduct3 = CreateProductLabel("10000 coin");
+            lblpopupcoinbuyproductprice3 = CreateProductLabel("");
+            PopUpCoinBuy.Children.Add(CreateCoinImageLayout(), 2, 1);
+            PopUpCoinBuy.Children.Add(lblpopupcoinbuyproduct3, 2, 2);
+            PopUpCoinBuy.Children.Add(lblpopupcoinbuyproductprice3, 2, 3);
+            PopUpCoinBuy.Children.Add(CreateBuyButtonLayout(onPopUpCoinBuy3), 2, 4);
+
+            var buyCloseButton = CreatePopUpButton(Localization.Resources.GenelKapat, closeColor, 90);
+            buyCloseButton.HorizontalOptions = LayoutOptions.Center;
+            buyCloseButton.Clicked += onPopUpCoinBuyHide;
+            PopUpCoinBuy.Children.Add(buyCloseButton, 0, 3, 5, 6);
+
+            mainGrid.Children.Add(PopUpCoinBuy, 0, 1, 0, 5);
+
+            // Loading pop-up
+            PopUpLoading = CreatePopUp(280, 90);
+            PopUpLoading.RowDefinitions.Add(new RowDefinition { Height = GridLength.Star });
+            PopUpLoading.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
+            PopUpLoading.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
+
+            lblpopuploadingtext = CreatePopUpText();
+            var loadingLayout = new StackLayout
+            {
+                Padding = new Thickness(5),
+                VerticalOptions = LayoutOptions.CenterAndExpand,
+                HorizontalOptions = LayoutOptions.CenterAndExpand
+            };
+            loadingLayout.Children.Add(new ScrollView { Content = lblpopuploadingtext });
+            PopUpLoading.Children.Add(loadingLayout, 0, 2, 0, 1);
+
+            mainGrid.Children.Add(PopUpLoading, 0, 1, 0, 5);
+
+            INameScope nameScope = new NameScope();
+            NameScope.SetNameScope(this, nameScope);
+            nameScope.RegisterName("lblprofileemojivhappy", lblprofileemojivhappy);
+            nameScope.RegisterName("lblprofileemojihappy", lblprofileemojihappy);
+            nameScope.RegisterName("lblprofileemojiunstable", lblprofileemojiunstable);
+            nameScope.RegisterName("lblprofileemojisad", lblprofileemojisad);
+            nameScope.RegisterName("lblprofileemojivsad", lblprofileemojivsad);
+            nameScope.RegisterName("lblprofilecoin", lblprofilecoin);
+            nameScope.RegisterName("lstWars", lstWars);
+            nameScope.RegisterName("PopUpInfo", PopUpInfo);
+            nameScope.RegisterName("lblDetailText", lblDetailText);
+            nameScope.RegisterName("PopUpCoin", PopUpCoin);
+            nameScope.RegisterName("lblpopupcoindetail", lblpopupcoindetail);
+            nameScope.RegisterName("btnpopupcoinads", btnpopupcoinads);
+            nameScope.RegisterName("PopUpCoinBuy", PopUpCoinBuy);
+            nameScope.RegisterName("lblpopupcoinbuyproduct1", lblpopupcoinbuyproduct1);
+            nameScope.RegisterName("lblpopupcoinbuyproductprice1", lblpopupcoinbuyproductprice1);
+            nameScope.RegisterName("lblpopupcoinbuyproduct2", lblpopupcoinbuyproduct2);
+            nameScope.RegisterName("lblpopupcoinbuyproductprice2", lblpopupcoinbuyproductprice2);
+            nameScope.RegisterName("lblpopupcoinbuyproduct3", lblpopupcoinbuyproduct3);
+            nameScope.RegisterName("lblpopupcoinbuyproductprice3", lblpopupcoinbuyproductprice3);
+            nameScope.RegisterName("PopUpLoading", PopUpLoading);
+            nameScope.RegisterName("lblpopuploadingtext", lblpopuploadingtext);
+
+            Content = mainGrid;
+
+            Image CreateEmojiImage(string source) => new Image
+            {
+                Source = source,
+                HeightRequest = 24,
+                WidthRequest = 24,
+                Aspect = Aspect.AspectFit
+            };
+
+            Label CreateCounterLabel(string text) => new Label
+            {
+                Text = text,
+                TextColor = Color.White,
+                FontSize = 15,
+                FontAttributes = FontAttributes.Bold,
+                Margin = new Thickness(0, 5, 0, 0)
+            };
+
+            StackLayout CreateLine()
+            {
+                var line = new StackLayout { Orientation = StackOrientation.Horizontal, Padding = new Thickness(0) };
+                line.Children.Add(new BoxView
+                {
+                    HorizontalOptions = LayoutOptions.FillAndExpand,
+                    HeightRequest = 1,
+                    Color = lineColor
+                });
+                return line;
+            }
+
+            Label CreateListHeaderLabel(string text, TextAlignment alignment) => new Label
+            {
+                Text = text,
+                HorizontalTextAlignment = alignment,
+                FontSize = 12,
+                TextColor = popUpTextColor
+            };
+
+            Grid CreatePopUp(double width, double height) => new Grid
+            {
+                IsVisible = false,
+                WidthRequest = width,
+                HeightRequest = height,
+                BackgroundColor = popUpColor,
+                Opacity = 1,
+                VerticalOptions = LayoutOptions.Center,
+                HorizontalOptions = LayoutOptions.Center
+            };
+
+            Label CreatePopUpTitle(string text) => new Label
+            {
+                Text = text,
+                TextColor = popUpTextColor,
+                VerticalTextAlignment = TextAlignment.Center,
+                HorizontalTextAlignment = TextAlignment.Center,
+                FontAttributes = FontAttributes.Bold,
+                FontSize = 20
+            };
+
+            Label CreatePopUpText() => new Label
+            {
+                HorizontalTextAlignment = TextAlignment.Center,
+                VerticalTextAlignment = TextAlignment.Center,
+                Style = (Style)Application.Current.Resources["LabelPopupInfo"]
+            };
+
+            Label CreateProductLabel(string text) => new Label
+            {
+                Text = text,
+                HorizontalTextAlignment = TextAlignment.Center,
+                VerticalTextAlignment = TextAlignment.Center,
+                Style = (Style)Application.Current.Resources["LabelPopupBoost"]
+            };
+
+            Button CreatePopUpButton(string text, Color background, double width) => new Button
+            {
+                Text = text,
+                Margin = new Thickness(0, 0, 0, 5),
+                Padding = new Thickness(0),
+                FontSize = 15,
+                BackgroundColor = background,
+                WidthRequest = width,
+                TextColor = Color.White
+            };
+
+            StackLayout CreateCoinImageLayout()
+            {
+                var layout = new StackLayout
+                {
+                    Padding = new Thickness(0),
+                    VerticalOptions = LayoutOptions.CenterAndExpand,
+                    HorizontalOptions = LayoutOptions.CenterAndExpand
+                };
+                layout.Children.Add(new Image { Source = "coin.png", WidthRequest = 35, HeightRequest = 35 });
+                return layout;
+            }
+
+            StackLayout CreateBuyButtonLayout(EventHandler clicked)
+            {
+                var layout = new StackLayout
+                {
+                    Padding = new Thickness(0),
+                    VerticalOptions = LayoutOptions.CenterAndExpand,
+                    HorizontalOptions = LayoutOptions.CenterAndExpand,
+                    HeightRequest = 30
+                };
+                var buyButton = CreatePopUpButton(Localization.Resources.GenelCoinSatinAl, buyColor, 100);
+                buyButton.Clicked += clicked;
+                buyButton.VerticalOptions = LayoutOptions.Center;
+                buyButton.HorizontalOptions = LayoutOptions.Center;
+                buyButton.HeightRequest = 30;
+                layout.Children.Add(buyButton);
+                return layout;
+            }
+        }
+
+        protected override void OnAppearing()
+        {
+            PopUpInfo.IsVisible = false;
+            PopUpCoin.IsVisible = false;
+            PopUpLoading.IsVisible = false;
+
+            lblprofilecoin.Text = (App.User.Coin +
+                                        App.User.AdCoin +
+                                        App.User.WeeklyCoin +
+                                        App.User.Promotion1Coin +
+                                        App.User.Promotion2Coin +
+                                        App.User.Promotion3Coin)
+                                    .ToString("00,0000");
+
+            lblprofileemojihappy.Text = App.User.EmojiHappy.ToString("00,0000");
+            lblprofileemojivhappy.Text = App.User.EmojiVHappy.ToString("00,0000");
+            lblprofileemojiunstable.Text = App.User.EmojiUnstable.ToString("00,0000");
+            lblprofileemojisad.Text = App.User.EmojiSad.ToString("00,0000");
+            lblprofileemojivsad.Text = App.User.EmojiVSad.ToString("00,0000");
+
+            base.OnAppearing();
+            lstWars.ItemsSource = null;
+            lstWars.ItemsSource = App.WarList;
+        }
+
+        public void LstWars_ItemSelected(object sender, SelectedItemChangedEventArgs e)
+        {
+            var selectedItem = e.SelectedItem as YearData;
+        }
+
+        void onClickBack(object sender, EventArgs e)
+        {
+            var page = new MasterDetailPage();
+            NavigationPage.SetHasNavigationBar(page, false);
+            page.Master = new MasterMenuPage();
+            page.Detail = new MasterDetailNavigationPage(App.User.FavoriteCountryID);
+            App.Current.MainPage = page;
+        }
+
+        void onPopUpInfoShow(object sender, EventArgs e)
+        {
+            PopUpInfo.IsVisible = true;
+        }
+
+        void onPopUpInfoHide(object sender, EventArgs e)
+        {
+            PopUpInfo.IsVisible = false;
+        }
+
+
+        void onPopUpCoinShow(object sender, EventArgs e)
+        {
+            PopUpCoin.IsVisible = true;
+        }
+
+        void onPopUpCoinHide(object sender, EventArgs e)
+        {
+            PopUpCoin.IsVisible = false;
+        }
+
+        async void onPopUpCoinPay(object sender, EventArgs e)
+        {
+            Random rnd = new Random();
+            if (App.User.Coin + App.User.AdCoin + App.User.WeeklyCoin >= 20)
+            {
+                App.User.COMMAND_TYPE = MessageCommands.COIN_DOWNLOAD_APP;
+
+                await App.User.GetUser();
+
+                int balance = rnd.Next(4000), k = rnd.Next(3000),
+                a = rnd.Next(1000), r = rnd.Next(1000),
+                y = rnd.Next(500), z = rnd.Next(500);
+
+                if (balance == k) balance = balance + 10;
+                else if (k == a) a = a + 10;
+                else if (a == r) r = r + 10;
+                else if (r == y) y = y + 10;
+                else if (y == z) z = z + 10;
+                else if (z == balance) balance = balance + 10;
+
+                App.User.HighCoin = App.User.Balance + 20;
+                App.User.HighCoinDate = DateTime.Now;
+
+                string upgradeData = string.Format("emojihappy={0},emojivhappy={1},emojiunstable={2},emojisad={3},emojivsad={4},balance={5},HighCoin={6},HighCoinDate={7},Promotion3Coin={8}", k, a, r, y, z, balance, App.User.Balance + 20, DateTime.Now, 0);
+
+                QSTables.MobileAdverts adv = new QSTables.MobileAdverts
+                {
+                    UserName = App.User.UserName,
+                    Country = App.User.CountryID,
+                    Turn = 0,
+                    Command = "mobile.update.user=" + upgradeData
+                };
+
+                await ((App)Application.Current).MobileAdverts.InsertAsync(adv);
+
+                await ((App)Application.Current).MainPage.DisplayAlert(Localization.Resources.GenelCoinSatinAl,
+                                       Localization.Resources.GenelCoinAlimMesaji20 + "\n\n" +
+                                       Localization.Resources.GenelCoinAlimMesajiYesil +
+                                           String.Format("\n\nemojihappy + {0}, emojivhappy + {1}, emojiunstable + {2}, emojisad + {3}, emojivsad + {4}", k, a, r, y, z), Localization.Resources.GenelButonTamam);
+            }
+            else
+            {
+                await ((App)Application.Current).MainPage.DisplayAlert(Localization.Resources.GenelCoinSatinAl,
+                                          Localization.Resources.GenelCoinAlinMali, Localization.Resources.GenelButonTamam);
+            }
+
+
+            PopUpCoin.IsVisible = false;
+            onClickBack(null, null);
+        }
+
+        void onPopUpCoinBuyHide(object sender, EventArgs e)
+        {
+            PopUpCoinBuy.IsVisible = false;
+        }
+
+        private async void onPopUpCoinAds(object sender, EventArgs e)
+        {
+            this.BackgroundColor = App.BackgroundColor;
+
+            PopUpInfo.IsVisible = false;
+            PopUpCoin.IsVisible = false;
+            PopUpLoading.IsVisible = false;
+
+            ((Button)this.FindByName("btnpopupcoinads")).IsEnabled = false;
+
+            try
+            {
+                var vPopUpCoin = ((Grid)this.FindByName("PopUpCoin"));
+                var vPopUpBuy = ((Grid)this.FindByName("PopUpCoinBuy"));
+
+                vPopUpCoin.IsVisible = false;
+                vPopUpBuy.IsVisible = false;
+
+                if (!CrossMobileAds.Current.IsInitialized)
+                    await CrossMobileAds.Current.Initialize(App.Current.Properties["ElmerelAdMob"].ToString());
+
+                var rewarded = CrossMobileAds.Current.RewardedVideo;
+                rewarded.RewardedVideoAdOpened += Rewarded_RewardedVideoAdOpened;
+                rewarded.RewardedVideoAdClosed += Rewarded_RewardedVideoAdClosed;
+                rewarded.RewardedVideoAdRewarded += Rewarded_RewardedVideoAdRewarded;
+                rewarded.RewardedVideoAdLeftApplication += Rewarded_RewardedVideoAdLeftApplication;
+                rewarded.RewardedVideoAdLoaded += Rewarded_RewardedVideoAdLoaded;
+                rewarded.RewardedVideoAdFailedToLoad += Rewarded_RewardedVideoAdFailedToLoad;
+
+                if (!rewarded.IsLoaded)
+                    await rewarded.LoadAdAsync();
+
+            }
+            catch
+            {
+
+            }
+        }
+
+        private async void Rewarded_RewardedVideoAdFailedToLoad(object sender, AdFailedToLoadEventArgs e)
+        {
+            var vPopUpLoading = ((Grid)this.FindByName("PopUpLoading"));
+            var vPopUpCoin = ((Grid)this.FindByName("PopUpCoin"));
+
+            ((Label)this.FindByName("lblpopuploadingtext")).Text = Localization.Resources.GenelCoinAd;
+            vPopUpLoading.IsVisible = false;
+            vPopUpCoin.IsVisible = true;
+            ((Button)this.FindByName("btnpopupcoinads")).IsEnabled = true;
+            this.BackgroundColor = Color.White;
+
+            await ((ContentPage)this).DisplayAlert(Localization.Resources.GenelCoinSatinAl, Localization.Resources.GenelAdMobHata, Localization.Resources.GenelButonTamam);
+        }
+
+        private async void Rewarded_RewardedVideoAdLoaded(object sender, EventArgs e)
+        {
+            var vPopUpLoading = ((Grid)this.FindByName("PopUpLoading"));
+            var vPopUpCoin = ((Grid)this.FindByName("PopUpCoin"));
+
+            ((Label)this.FindByName("lblpopuploadingtext")).Text = Localization.Resources.GenelCoinAdOynatiliyor;
+            vPopUpLoading.IsVisible = false;
+            vPopUpCoin.IsVisible = false;
+
+            CrossMobileAds.Current.RewardedVideo.Show();
+            
+            await ((ContentPage)this).DisplayAlert(Localization.Resources.GenelCoinSatinAl, Localization.Resources.GenelAdMobYuklendi, Localization.Resources.GenelButonTamam);
+        }
+
+        private async void Rewarded_RewardedVideoAdLeftApplication(object sender, EventArgs e)
+        {
+            var vPopUpCoin = ((Grid)this.FindByName("PopUpCoin"));
+            var vPopUpLoading = ((Grid)this.FindByName("PopUpLoading"));
+
+            vPopUpCoin.IsVisible = false;
+            vPopUpLoading.IsVisible = false;
+            ((Label)this.FindByName("lblpopuploadingtext")).Text = Localization.Resources.GenelCoinAd;
+
+            try
+            {
+                var vPopUpBuy = ((Grid)this.FindByName("PopUpCoinBuy"));
+                vPopUpBuy.IsVisible = true;
+
+                ((Button)this.FindByName("btnpopupcoinads")).IsEnabled = true;
+                this.BackgroundColor = Color.White;
+
+                Random rnd = new Random();
+                if (App.User.Coin + App.User.AdCoin + App.User.WeeklyCoin >= 20)
+                {
+                    int userCoin = App.User.Coin + App.User.AdCoin + App.User.WeeklyCoin + App.User.Promotion1Coin + App.User.Promotion2Coin + App.User.Promotion3Coin;
+                    App.User.COMMAND_TYPE = MessageCommands.COIN_DOWNLOAD_APP;
+
+                    await App.User.GetUser();
+
+                    int balance = rnd.Next(4000), k = rnd.Next(3000),
+                    a = rnd.Next(1000), r = rnd.Next(1000),
+                    y = rnd.Next(500), z = rnd.Next(500);
+
+                    if (balance == k) balance = balance + 10;
+                    else if (k == a) a = a + 10;
+                    else if (a == r) r = r + 10;
+                    else if (r == y) y = y + 10;
+                    else if (y == z) z = z + 10;
+                    else if (z == balance) balance = balance + 10;
+
+                    App.User.HighCoin = App.User.Balance + 20;
+                    App.User.HighCoinDate = DateTime.Now;
+
+                    string upgradeData = string.Format("emojihappy={0},emojivhappy={1},emojiunstable={2},emojisad={3},emojivsad={4},balance={5},HighCoin={6},HighCoinDate={7},Promotion3Coin={8}", k, a, r, y, z, balance, App.User.Balance + 20, DateTime.Now, 0);
+
+                    QSTables.MobileAdverts adv = new QSTables.MobileAdverts
+                    {
+                        UserName = App.User.UserName,
+                        Country = App.User.CountryID,
+                        Turn = 0,
+                        Command = "mobile.update.user=" + upgradeData
+                    };
+
+                    await ((App)Application.Current).MobileAdverts.InsertAsync(adv);
+
+                    
+
+                    await ((App)Application.Current).MainPage.DisplayAlert(Localization.Resources.GenelCoinSatinAl,
+                                           Localization.Resources.GenelCoinAlimMesaji20 + "\n\n" +
+                                           Localization.Resources.GenelCoinAlimMesajiYesil +
+                                               String.Format("\n\nemojihappy + {0}, emojivhappy + {1}, emojiunstable + {2}, emojisad + {3}, emojivsad + {4}", k, a, r, y, z), Localization.Resources.GenelButonTamam);
+                }
+                else
+                {
+                    await ((ContentPage)this).DisplayAlert(Localization.Resources.GenelCoinSatinAl, Localization.Resources.GenelCoinAlinMali, Localization.Resources.GenelButonTamam);
+                }
+            }
+            catch
+            {
+
+            }
+        }
+
+        private async void Rewarded_RewardedVideoAdRewarded(object sender, RewardedVideoAdRewardedEventArgs e)
+        {
+            var vPopUpCoin = ((Grid)this.FindByName("PopUpCoin"));
+            var vPopUpLoading = ((Grid)this.FindByName("PopUpLoading"));
+
+            vPopUpCoin.IsVisible = false;
+            vPopUpLoading.IsVisible = false;
+            ((Label)this.FindByName("lblpopuploadingtext")).Text = Localization.Resources.GenelCoinAd;
+
+            ((Button)this.FindByName("btnpopupcoinads")).IsEnabled = true;
+            this.BackgroundColor = Color.White;
+
+            var user = new QSTables.User();
+            try
+            {
+                user = App.User;
+                user.AdCoin += (int)e.Reward.Amount;
+                user.AdCoinDate = DateTime.Now;
+                await App.User.UpdateUser(user);
+                await ((ContentPage)this).DisplayAlert(Localization.Resources.GenelCoinSatinAl, Localization.Resources.GenelCoinAlindi + " " + e.Reward.Amount + " " + Localization.Resources.GenelCoinAlindi1, Localization.Resources.GenelButonTamam);
+
+                #region Notification
+                var random = new Random();
+                var nDT1 = DateTime.Now.AddHours(23);
+                var nDT2 = DateTime.Now.AddHours(47);
+                var nDT3 = DateTime.Now.AddHours(71);
+
+                int r1 = random.Next(360);
+                int r2 = random.Next(360);
+                int r3 = random.Next(360);
+
+                nDT1 = nDT1.AddMinutes(r1);
+                nDT2 = nDT2.AddMinutes((nDT1.Minute - DateTime.Now.AddHours(23).Minute) + r2 + ((nDT1.Hour - DateTime.Now.AddHours(23).Hour) * 60));
+                nDT3 = nDT3.AddMinutes((nDT2.Minute - DateTime.Now.AddHours(47).Minute) + r3 + ((nDT2.Hour - DateTime.Now.AddHours(47).Hour) * 60));
+
+                if (DateTime.Now <= App.User.NDate1)
+                    CrossLocalNotifications.Current.Cancel(1);
+
+                if (DateTime.Now <= App.User.NDate2)
+                    CrossLocalNotifications.Current.Cancel(2);
+
+                if (DateTime.Now <= App.User.NDate3)
+                    CrossLocalNotifications.Current.Cancel(3);
+
+                if (user.NDate1 == null || DateTime.Now > user.NDate1)
+                {
+                    CrossLocalNotifications.Current.Show(Localization.Resources.GenelUCB, Localization.Resources.GenelUTB + " " + Countries.AllCountries.Where(x => x.country_id == user.CountryID).FirstOrDefault().country_name, 1, nDT1);
+                    user.NDate1 = nDT1;
+                }
+
+                if (user.NDate2 == null || DateTime.Now > user.NDate2)
+                {
+                    CrossLocalNotifications.Current.Show(Localization.Resources.GenelUCB, Localization.Resources.GenelUTB + " " + Countries.AllCountries.Where(x => x.country_id == user.CountryID).FirstOrDefault().country_name, 2, nDT2);
+                    user.NDate2 = nDT2;
+                }
+
+                if (user.NDate3 == null || DateTime.Now > user.NDate3)
+                {
+                    CrossLocalNotifications.Current.Show(Localization.Resources.GenelUCB, Localization.Resources.GenelUTB + " " + Countries.AllCountries.Where(x => x.country_id == user.CountryID).FirstOrDefault().country_name, 3, nDT3);
+                    user.NDate3 = nDT3;
+                }
+                #endregion
+
+                var vPopUpBuy = ((Grid)this.FindByName("PopUpCoinBuy"));
+                vPopUpBuy.IsVisible = false;
+
+                PopUpCoin.IsVisible = false;
+                onClickBack(null, null);
+            }
+            catch
+            {
+                await ((ContentPage)this).DisplayAlert(Localization.Resources.GenelCoinSatinAl, Localization.Resources.GenelCoinAlinamadi, Localization.Resources.GenelButonTamam);
+            }
+        }
+
+        private async void Rewarded_RewardedVideoAdClosed(object sender, EventArgs e)
+        {
+            var vPopUpCoin = ((Grid)this.FindByName("PopUpCoin"));
+            var vPopUpLoading = ((Grid)this.FindByName("PopUpLoading"));
+
+            vPopUpCoin.IsVisible = false;
+            vPopUpLoading.IsVisible = false;
+            ((Label)this.FindByName("lblpopuploadingtext")).Text = Localization.Resources.GenelCoinAd;
+
+            ((Button)this.FindByName("btnpopupcoinads")).IsEnabled = true;
+            this.BackgroundColor = Color.White;
+            await ((ContentPage)this).DisplayAlert(Localization.Resources.GenelCoinSatinAl, Localization.Resources.GenelCoinAlinamadi, Localization.Resources.GenelButonTamam);
+        }
+
+        private async void Rewarded_RewardedVideoAdOpened(object sender, EventArgs e)
+        {
+            var vPopUpCoin = ((Grid)this.FindByName("PopUpCoin"));
+            var vPopUpLoading = ((Grid)this.FindByName("PopUpLoading"));
+
+            vPopUpCoin.IsVisible = false;
+            vPopUpLoading.IsVisible = false;
+
+            ((Label)this.FindByName("lblpopuploadingtext")).Text = Localization.Resources.GenelCoinAdYukleniyor;
+
+            await ((ContentPage)this).DisplayAlert(Localization.Resources.GenelCoinSatinAl, Localization.Resources.GenelCoinAdLoad + " " + Localization.Resources.GenelUrunBedava, Localization.Resources.GenelButonTamam);
+        }
+
+        async void onPopUpCoinBuy1(object sender, EventArgs e)
+        {
+            await CrossInAppBilling.Current.PurchaseAsync("com.zennevan.wind.game.conquer.coin1", ItemType.InAppPurchase, App.User.UserName);
+        }
+
+        async void onPopUpCoinBuy2(object sender, EventArgs e)
+        {
+            await CrossInAppBilling.Current.PurchaseAsync("com.zennevan.wind.game.conquer.coin2", ItemType.InAppPurchase, App.User.UserName);
+        }
+
+        async void onPopUpCoinBuy3(object sender, EventArgs e)
+        {
+            await CrossInAppBilling.Current.PurchaseAsync("com.zennevan.wind.game.conquer.coin3", ItemType.InAppPurchase, App.User.UserName);
+        }
+    }
+}
