@@ -4,6 +4,12 @@ namespace ConquerTheWorld
 {
 	public partial class Setup : ContentPage
 	{
+		Image imgLoading;
+		StackLayout slLoadingName;
+		Label lblLoadingName;
+		Label lblLoading;
+		Label lblLoadingDot;
+
 		/// <summary>
 		/// Two equal star rows split the page: picture bottom-aligned above the midpoint, text
 		/// top-aligned below it.

@@ -2,6 +2,9 @@ using ConquerTheWorld.Helper;
 using ConquerTheWorld.Models;
 using ConquerTheWorld.Resx;
 using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -277,6 +280,98 @@ namespace ConquerTheWorld
 
 		}
 
+		/// <summary>
+		/// Fills the countries, their neighbours, the settings row and the nicknames. Runs at every
+		/// start; each part is inserted only while its table is still empty.
+		/// </summary>
+		private void LoadCountry()
+		{
+			SQLiteManager _sqlitemanager = new SQLiteManager();
 
+			// One transaction for all rows; about 600 single inserts are slow on a phone.
+			_sqlitemanager._sqliteconnection.RunInTransaction(() =>
+			{
+				if (_sqlitemanager._sqliteconnection.Table<Country>().Count() == 0)
+				{
+					Dictionary<string, Country> _countries = new Dictionary<string, Country>();
+					Dictionary<string, string> _neighbours = new Dictionary<string, string>();
+
+					// Line format: CName;CNameEng;CContinent;CFirst;NeighbourEng1,NeighbourEng2,...
+					using (StreamReader _reader = new StreamReader(typeof(Setup).Assembly.GetManifestResourceStream("ConquerTheWorld.Data.countries.txt"), Encoding.UTF8))
+					{
+						string _line;
+						while ((_line = _reader.ReadLine()) != null)
+						{
+							string[] _fields = _line.Split(';');
+							if (_fields.Length < 4)
+							{
+								continue;
+							}
+
+							Country _country = new Country();
+							_country.CName = _fields[0].Trim();
+							_country.CNameEng = _fields[1].Trim();
+							_country.CContinent = int.Parse(_fields[2]);
+							_country.CFirst = int.Parse(_fields[3]);
+							_country.CWarFirst = _country.CFirst;
+							_country.CLast = _country.CWarFirst;
+							_country.CIsActive = 1;
+							_sqlitemanager.Insert(_country);
+
+							_countries[_country.CNameEng] = _country;
+							_neighbours[_country.CNameEng] = _fields.Length > 4 ? _fields[4] : "";
+						}
+					}
+
+					foreach (KeyValuePair<string, string> _item in _neighbours)
+					{
+						Country _country = _countries[_item.Key];
+						foreach (string _name in _item.Value.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+						{
+							// A pair is usually listed on both lines, but it is stored only once.
+							Country _neighbour;
+							if (_countries.TryGetValue(_name.Trim(), out _neighbour) && _sqlitemanager.NeighborCountry_ByCIDandNCID(_country.ID, _neighbour.ID) == null)
+							{
+								NeighborCountry _neighborcountry = new NeighborCountry();
+								_neighborcountry.CID = _country.ID;
+								_neighborcountry.CName = _country.CName;
+								_neighborcountry.NCID = _neighbour.ID;
+								_neighborcountry.NCName = _neighbour.CName;
+								_sqlitemanager.Insert(_neighborcountry);
+							}
+						}
+					}
+				}
+
+				if (_sqlitemanager.MySettings_Get() == null)
+				{
+					MySettings _settings = new MySettings();
+					_settings.ShowEuropa = 0;
+					_settings.ShowAsia = 0;
+					_settings.ShowNortAmerica = 0;
+					_settings.ShowSouthAmerica = 0;
+					_settings.ShowAfrica = 0;
+					_settings.ShowAustralia = 0;
+					_settings.ShowAntartica = 0;
+					_settings.ShowWorld = 0;
+					_sqlitemanager.Insert(_settings);
+				}
+
+				// ProfilePage looks these up by exactly these names.
+				List<NickNames> _nicknames = _sqlitemanager.NickNames_All();
+				if (_nicknames != null && _nicknames.Count == 0)
+				{
+					foreach (string _name in new[] { "canım", "tatlım", "güzelim", "yakışıklı" })
+					{
+						NickNames _nickname = new NickNames();
+						_nickname.NNName = _name;
+						_nickname.NNIsConfirm = 0;
+						_sqlitemanager.Insert(_nickname);
+					}
+				}
+			});
+
+			_sqlitemanager.Dispose();
+		}
 	}
 }

@@ -1,7 +1,6 @@
 using ConquerTheWorld.Helper;
 using ConquerTheWorld.Models;
 using ConquerTheWorld.Resx;
-using ConquerTheWorld.ViewModels;
 using Plugin.InAppBilling;
 using Plugin.InAppBilling.Abstractions;
 using System;

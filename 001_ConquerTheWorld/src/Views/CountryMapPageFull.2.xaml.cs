@@ -1,4 +1,3 @@
-using ConquerTheWorld.Classes;
 using ConquerTheWorld.Models;
 using Plugin.LocalNotifications;
 using Xamarin.Forms;

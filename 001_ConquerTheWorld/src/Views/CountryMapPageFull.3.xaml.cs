@@ -1,12 +1,7 @@
-using ConquerTheWorld.Engine;
-using ConquerTheWorld.Engine.Account;
-using ConquerTheWorld.Entity;
-using ConquerTheWorld.Engine.Countries;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Plugin.LocalNotifications;
 using Plugin.LocalNotifications.Abstractions;
-using ConquerTheWorld.Engine.Extensions;
 
 namespace ConquerTheWorld.Views
 {

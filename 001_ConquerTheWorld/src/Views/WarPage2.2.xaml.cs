@@ -2,7 +2,6 @@ using Plugin.InAppBilling;
 using Plugin.LocalNotifications;
 using ConquerTheWorld.Helper;
 using ConquerTheWorld.Models;
-using ConquerTheWorld.Views.Popup;
 using System;
 using System.Collections.Generic;
 using System.Linq;

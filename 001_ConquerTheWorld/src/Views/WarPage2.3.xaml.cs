@@ -10,7 +10,6 @@ using Xamarin.Forms.Xaml;
 
 namespace ConquerTheWorld.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class WarPage2 : ContentPage
     {
         private async void ClickWar()

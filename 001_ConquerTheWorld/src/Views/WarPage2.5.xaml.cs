@@ -9,7 +9,6 @@ using Xamarin.Forms.Xaml;
 
 namespace ConquerTheWorld.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class WarPage2 : ContentPage
     {
         private void ShowPopup(string popup)

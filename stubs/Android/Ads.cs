@@ -1,0 +1,96 @@
+// Stand-in for the ad network's rewarded video. An ad loads at once; Show plays it through
+// on the main loop as a finished video does: opened, started, then after a second rewarded and
+// closed. An ad requested after that arrives a second later, as a network would bring it.
+using System;
+using Android.Gms.Ads.Reward;
+
+namespace Google.Ads.Mediation.Admob
+{
+    public class AdMobAdapter { }
+}
+
+namespace Android.Gms.Ads
+{
+    public class AdRequest
+    {
+        public class Builder
+        {
+            public AdRequest Build() => new AdRequest();
+        }
+    }
+
+    public static class MobileAds
+    {
+        public static IRewardedVideoAd GetRewardedVideoAdInstance(Content.Context context) => new RewardedVideoAd();
+    }
+
+    class RewardedVideoAd : IRewardedVideoAd
+    {
+        bool firstLoad = true;
+
+        public bool IsLoaded { get; private set; }
+        public string UserId { get; set; }
+        public IRewardedVideoAdListener RewardedVideoAdListener { get; set; }
+
+        public void LoadAd(string adUnitId, AdRequest request)
+        {
+            TimeSpan delay = firstLoad ? TimeSpan.Zero : TimeSpan.FromSeconds(1);
+            firstLoad = false;
+            AndroidHost.MainLoop.Current.PostAfter(delay, () =>
+            {
+                IsLoaded = true;
+                RewardedVideoAdListener?.OnRewardedVideoAdLoaded();
+            });
+        }
+
+        public void Show()
+        {
+            IsLoaded = false;
+            AndroidHost.MainLoop.Current.PostAfter(TimeSpan.Zero, () =>
+            {
+                RewardedVideoAdListener?.OnRewardedVideoAdOpened();
+                RewardedVideoAdListener?.OnRewardedVideoStarted();
+            });
+            AndroidHost.MainLoop.Current.PostAfter(TimeSpan.FromSeconds(1), () =>
+            {
+                RewardedVideoAdListener?.OnRewarded(new RewardItem());
+                RewardedVideoAdListener?.OnRewardedVideoAdClosed();
+            });
+        }
+    }
+
+    class RewardItem : IRewardItem
+    {
+        public int Amount => 1;
+        public string Type => "coin";
+    }
+}
+
+namespace Android.Gms.Ads.Reward
+{
+    public interface IRewardItem
+    {
+        int Amount { get; }
+        string Type { get; }
+    }
+
+    public interface IRewardedVideoAd
+    {
+        bool IsLoaded { get; }
+        string UserId { get; set; }
+        IRewardedVideoAdListener RewardedVideoAdListener { get; set; }
+        void LoadAd(string adUnitId, Android.Gms.Ads.AdRequest request);
+        void Show();
+    }
+
+    public interface IRewardedVideoAdListener
+    {
+        void OnRewarded(IRewardItem reward);
+        void OnRewardedVideoAdClosed();
+        void OnRewardedVideoAdFailedToLoad(int errorCode);
+        void OnRewardedVideoAdLeftApplication();
+        void OnRewardedVideoAdLoaded();
+        void OnRewardedVideoAdOpened();
+        void OnRewardedVideoStarted();
+    }
+}
