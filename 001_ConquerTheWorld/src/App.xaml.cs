@@ -1,3 +1,4 @@
+using ConquerTheWorld.Helper;
 using ConquerTheWorld.Localization;
 using ConquerTheWorld.Models;
 using ConquerTheWorld.Resx;
@@ -45,6 +46,13 @@ namespace ConquerTheWorld
             // Only the exact name "tr-TR" switches to "tr"; every other culture keeps "eng".
             if (cInfo.Name == "tr-TR")
                 AppCltr = "tr";
+            // The emojis land at random inside the play area: the screen less the page's padding,
+            // bars and labels, and less one emoji so that each stays whole.
+            DeviceHelper device = DependencyService.Get<IDeviceHelper>().GetDevice();
+            ScreenW = device.ScreenWidth;
+            ScreenH = device.ScreenHeight;
+            RLWarMaxW = (int)ScreenW - 20 - EmojiHW;
+            RLWarMaxH = (int)ScreenH - 200 - EmojiHW;
             // This page is created after AppResources.Culture is set, so its texts resolve in that
             // culture.
             MainPage = new Setup();

@@ -203,6 +203,9 @@ namespace AndroidHost
 
         public string Back() => Act(() => Application.Current.MainPage.SendBackButtonPressed());
 
+        /// <summary>Stops the main loop: nothing of this run acts after it.</summary>
+        public void Quit() => loop.Stop();
+
         public string Wait(double seconds)
         {
             Thread.Sleep(TimeSpan.FromSeconds(seconds));
@@ -232,7 +235,7 @@ namespace AndroidHost
                         case "back": Back(); break;
                         case "wait": Wait(double.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture)); break;
                         case "look": Look(); break;
-                        case "quit": loop.Stop(); return;
+                        case "quit": Quit(); return;
                         default: Print("commands: tap n, pick n k, row n k, type n text, toggle n, yes, no, back, wait seconds, look, quit"); break;
                     }
                 }
@@ -241,7 +244,7 @@ namespace AndroidHost
                     Print("?? " + e.Message);
                 }
             }
-            loop.Stop();
+            Quit();
         }
 
         string Answer(bool yes) => Act(() =>

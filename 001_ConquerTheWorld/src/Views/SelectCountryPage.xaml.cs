@@ -100,7 +100,7 @@ namespace ConquerTheWorld.Views
                         labeltext = Resx.AppResources.SCPBilgilendirmeYazisiIlk1 + slctCountry.CNameEng;
                         if (App.Nckname != "")
                         {
-                            labeltext = Resx.AppResources.SCPBilgilendirmeYazisiIlk2 + slctCountry.CNameEng;
+                            labeltext = App.Nckname + Resx.AppResources.SCPBilgilendirmeYazisiIlk2 + slctCountry.CNameEng;
                         }
                     }
                          

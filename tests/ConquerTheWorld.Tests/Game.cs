@@ -1,0 +1,67 @@
+using System;
+using System.IO;
+using System.Linq;
+using AndroidHost;
+using ConquerTheWorld.Droid;
+using ConquerTheWorld.Helper;
+using Xunit;
+
+// Xamarin.Forms, App and MainActivity keep static state: one test at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace ConquerTheWorld.Tests
+{
+    /// <summary>
+    /// Each test plays a fresh install: its own personal folder, started from MainActivity
+    /// through the host, as a player starts the game.
+    /// </summary>
+    public abstract class Game : IDisposable
+    {
+        protected readonly string Home = Path.Combine(Path.GetTempPath(), "ctw-" + Guid.NewGuid().ToString("N"));
+        protected Launcher Host;
+
+        protected Game()
+        {
+            Directory.CreateDirectory(Home);
+            Environment.SetEnvironmentVariable("HOME", Home);
+        }
+
+        /// <summary>Starts the game and returns the first screen.</summary>
+        protected string Start()
+        {
+            Host = Launcher.Start(new MainActivity(), TextWriter.Null);
+            return Launcher.Log.Last();
+        }
+
+        /// <summary>Starts the game and waits for Setup to open the next page.</summary>
+        protected string StartAndWait()
+        {
+            Start();
+            return Host.Wait(7);
+        }
+
+        /// <summary>The number n of the line "[n] text" on the screen.</summary>
+        protected static int Find(string screen, string text)
+        {
+            string line = screen.Split(Environment.NewLine).First(l => l.StartsWith("[") && l.Contains(text));
+            return int.Parse(line.Substring(1, line.IndexOf(']') - 1));
+        }
+
+        protected static T Db<T>(Func<SQLiteManager, T> query)
+        {
+            SQLiteManager manager = new SQLiteManager();
+            try { return query(manager); }
+            finally { manager.Dispose(); }
+        }
+
+        protected static bool Toasted(string text) => Launcher.Log.Any(l => l.StartsWith("TOAST: ") && l.Contains(text));
+
+        public void Dispose()
+        {
+            if (Host == null)
+                return;
+            Host.Quit();
+            Assert.Empty(Host.Errors);
+        }
+    }
+}
