@@ -13,38 +13,6 @@ namespace ConquerTheWorld.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class SelectCountryWarPage : ContentPage
     {
-        private Label lblprofileemojivhappy;
-        private Label lblprofileemojihappy;
-        private Label lblprofileemojiunstable;
-        private Label lblprofileemojisad;
-        private Label lblprofileemojivsad;
-        private Label lblprofilecoin;
-        private Picker pckrCountry;
-        private StackLayout slCountry;
-        private Label lblemojivhappy;
-        private Label lblemojihappy;
-        private Label lblemojiunstable;
-        private Label lblemojisad;
-        private Label lblemojivsad;
-        private ImageButton btnProfile;
-        private ImageButton btnBack;
-        private ImageButton btnNext;
-        private Grid PopUpInfo;
-        private Image imgpopupinfo;
-        private Label lblDetailText;
-        private Grid PopUpCoin;
-        private Label lblpopupcoindetail;
-        private Button btnpopupcoinads;
-        private Grid PopUpCoinBuy;
-        private Label lblpopupcoinbuyproduct1;
-        private Label lblpopupcoinbuyproductprice1;
-        private Label lblpopupcoinbuyproduct2;
-        private Label lblpopupcoinbuyproductprice2;
-        private Label lblpopupcoinbuyproduct3;
-        private Label lblpopupcoinbuyproductprice3;
-        private Grid PopUpLoading;
-        private Label lblpopuploadingtext;
-
         int firstadsresult = -1;
         string adsdetailtext = "";
         MyProfile _profile = null;
