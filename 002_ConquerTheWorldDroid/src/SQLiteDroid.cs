@@ -14,7 +14,7 @@ namespace ConquerTheWorld.Droid
     {
         public SQLiteConnection GetConnection()
         {
-            string path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), App.DbName);
+            string path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal, Environment.SpecialFolderOption.Create), App.DbName);
             return new SQLiteConnection(path);
         }
     }
