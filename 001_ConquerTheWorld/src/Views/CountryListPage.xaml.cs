@@ -12,6 +12,28 @@ namespace ConquerTheWorld.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CountryListPage : ContentPage
     {
+        Label lblprofileemojivhappy;
+        Label lblprofileemojihappy;
+        Label lblprofileemojiunstable;
+        Label lblprofileemojisad;
+        Label lblprofileemojivsad;
+        Label lblprofilecoin;
+        ListView lstWars;
+        Grid PopUpInfo;
+        Label lblDetailText;
+        Grid PopUpCoin;
+        Label lblpopupcoindetail;
+        Button btnpopupcoinads;
+        Grid PopUpCoinBuy;
+        Label lblpopupcoinbuyproduct1;
+        Label lblpopupcoinbuyproductprice1;
+        Label lblpopupcoinbuyproduct2;
+        Label lblpopupcoinbuyproductprice2;
+        Label lblpopupcoinbuyproduct3;
+        Label lblpopupcoinbuyproductprice3;
+        Grid PopUpLoading;
+        Label lblpopuploadingtext;
+
         private void InitializeComponent()
         {
             var popUpTextColor = Color.FromHex("#ECEFF1");
@@ -86,15 +108,15 @@ namespace ConquerTheWorld.Views
             // War list
             var listHeader = new Grid { Padding = new Thickness(5) };
             listHeader.RowDefinitions.Add(new RowDefinition { Height = new GridLength(25) });
-            listHeader.Children.Add(CreateListHeaderLabel(Localization.Resources.CLPMucadele, TextAlignment.Start), 0, 0);
-            listHeader.Children.Add(CreateListHeaderLabel(Localization.Resources.CLPTarih, TextAlignment.Center), 1, 0);
-            listHeader.Children.Add(CreateListHeaderLabel(Localization.Resources.CLPDurum, TextAlignment.End), 2, 0);
+            listHeader.Children.Add(CreateListHeaderLabel(Resx.AppResources.CLPMucadele, TextAlignment.Start), 0, 0);
+            listHeader.Children.Add(CreateListHeaderLabel(Resx.AppResources.CLPTarih, TextAlignment.Center), 1, 0);
+            listHeader.Children.Add(CreateListHeaderLabel(Resx.AppResources.CLPDurum, TextAlignment.End), 2, 0);
 
             lstWars = new ListView
             {
                 HasUnevenRows = true,
                 Header = listHeader,
-                ItemTemplate = new DataTemplate(LoadWarItemTemplate)
+                ItemTemplate = CreateWarsTemplate()
             };
             lstWars.SetBinding(ListView.ItemsSourceProperty, ".");
             lstWars.ItemSelected += LstWars_ItemSelected;
@@ -144,7 +166,7 @@ namespace ConquerTheWorld.Views
             PopUpInfo.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
             PopUpInfo.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
 
-            PopUpInfo.Children.Add(CreatePopUpTitle(Localization.Resources.GenelBaslikBilgilendirme), 0, 2, 0, 1);
+            PopUpInfo.Children.Add(CreatePopUpTitle(Resx.AppResources.GenelBaslikBilgilendirme), 0, 2, 0, 1);
 
             var infoImageLayout = new StackLayout
             {
@@ -165,7 +187,7 @@ namespace ConquerTheWorld.Views
             infoTextLayout.Children.Add(new ScrollView { Content = lblDetailText });
             PopUpInfo.Children.Add(infoTextLayout, 1, 1);
 
-            var infoOkButton = CreatePopUpButton(Localization.Resources.GenelButonTamam, closeColor, 90);
+            var infoOkButton = CreatePopUpButton(Resx.AppResources.GenelButonTamam, closeColor, 90);
             infoOkButton.HorizontalOptions = LayoutOptions.Center;
             infoOkButton.Clicked += onPopUpInfoHide;
             PopUpInfo.Children.Add(infoOkButton, 0, 2, 2, 3);
@@ -201,14 +223,14 @@ namespace ConquerTheWorld.Views
                 HeightRequest = 35
             };
 
-            var coinPayButton = CreatePopUpButton(Localization.Resources.GenelCoinSatinAl, closeColor, 100);
+            var coinPayButton = CreatePopUpButton(Resx.AppResources.GenelCoinSatinAl, closeColor, 100);
             coinPayButton.Clicked += onPopUpCoinPay;
             coinPayButton.VerticalOptions = LayoutOptions.Center;
             coinPayButton.HorizontalOptions = LayoutOptions.Center;
             coinPayButton.HeightRequest = 30;
             coinButtonsLayout.Children.Add(coinPayButton);
 
-            btnpopupcoinads = CreatePopUpButton(Localization.Resources.GenelCoinReklamIzle, Color.Yellow, 100);
+            btnpopupcoinads = CreatePopUpButton(Resx.AppResources.GenelCoinReklamIzle, Color.Yellow, 100);
             btnpopupcoinads.TextColor = Color.Gray;
             btnpopupcoinads.Clicked += onPopUpCoinAds;
             btnpopupcoinads.VerticalOptions = LayoutOptions.Center;
@@ -218,7 +240,7 @@ namespace ConquerTheWorld.Views
 
             PopUpCoin.Children.Add(coinButtonsLayout, 0, 2, 2, 3);
 
-            var coinCloseButton = CreatePopUpButton(Localization.Resources.GenelKapat, closeColor, 90);
+            var coinCloseButton = CreatePopUpButton(Resx.AppResources.GenelKapat, closeColor, 90);
             coinCloseButton.HorizontalOptions = LayoutOptions.Center;
             coinCloseButton.Clicked += onPopUpCoinHide;
             PopUpCoin.Children.Add(coinCloseButton, 0, 2, 3, 4);
@@ -237,7 +259,7 @@ namespace ConquerTheWorld.Views
             PopUpCoinBuy.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
             PopUpCoinBuy.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
 
-            PopUpCoinBuy.Children.Add(CreatePopUpTitle(Localization.Resources.GenelCoinSatinAl), 0, 3, 0, 1);
+            PopUpCoinBuy.Children.Add(CreatePopUpTitle(Resx.AppResources.GenelCoinSatinAl), 0, 3, 0, 1);
 
             lblpopupcoinbuyproduct1 = CreateProductLabel("1000 coin");
             lblpopupcoinbuyproductprice1 = CreateProductLabel("");
@@ -260,7 +282,7 @@ namespace ConquerTheWorld.Views
             PopUpCoinBuy.Children.Add(lblpopupcoinbuyproductprice3, 2, 3);
             PopUpCoinBuy.Children.Add(CreateBuyButtonLayout(onPopUpCoinBuy3), 2, 4);
 
-            var buyCloseButton = CreatePopUpButton(Localization.Resources.GenelKapat, closeColor, 90);
+            var buyCloseButton = CreatePopUpButton(Resx.AppResources.GenelKapat, closeColor, 90);
             buyCloseButton.HorizontalOptions = LayoutOptions.Center;
             buyCloseButton.Clicked += onPopUpCoinBuyHide;
             PopUpCoinBuy.Children.Add(buyCloseButton, 0, 3, 5, 6);
@@ -416,7 +438,7 @@ namespace ConquerTheWorld.Views
                     HorizontalOptions = LayoutOptions.CenterAndExpand,
                     HeightRequest = 30
                 };
-                var buyButton = CreatePopUpButton(Localization.Resources.GenelCoinSatinAl, buyColor, 100);
+                var buyButton = CreatePopUpButton(Resx.AppResources.GenelCoinSatinAl, buyColor, 100);
                 buyButton.Clicked += clicked;
                 buyButton.VerticalOptions = LayoutOptions.Center;
                 buyButton.HorizontalOptions = LayoutOptions.Center;

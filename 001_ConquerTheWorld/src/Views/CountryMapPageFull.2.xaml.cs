@@ -6,6 +6,23 @@ namespace ConquerTheWorld.Views
 {
     public partial class CountryMapPageFull : ContentPage
     {
+        Label lblprofileemojivhappy;
+        Label lblprofileemojihappy;
+        Label lblprofileemojiunstable;
+        Label lblprofileemojisad;
+        Label lblprofileemojivsad;
+        Label lblprofilecoin;
+        ListView lstCountries;
+        Label lblDetailText;
+        Grid PopUpInfo;
+        Grid PopUpCountry;
+        Label lblpopupcountrytext;
+        Grid PopUpCoin;
+        Label lblpopupcoindetail;
+        Button btnpopupcoinads;
+        Grid PopUpLoading;
+        Label lblpopuploadingtext;
+
         /// <summary>
         /// Builds the page in code; popups overlay all five rows, hidden until toggled.
         /// </summary>
@@ -279,7 +296,7 @@ namespace ConquerTheWorld.Views
                     Padding = new Thickness(0),
                     FontSize = 14
                 };
-                label1Left.SetBinding(Label.TextProperty, new Binding("countryName"));
+                label1Left.SetBinding(Label.TextProperty, new Binding("CName"));
 
 
 
@@ -291,7 +308,7 @@ namespace ConquerTheWorld.Views
                     VerticalTextAlignment = TextAlignment.Center,
                     FontSize = 14
                 };
-                label2Left.SetBinding(Label.TextProperty, new Binding("countryVeryHappy"));
+                label2Left.SetBinding(Label.TextProperty, new Binding("CVHappy"));
 
 
 
@@ -303,7 +320,7 @@ namespace ConquerTheWorld.Views
                     VerticalTextAlignment = TextAlignment.Center,
                     FontSize = 14
                 };
-                label3Left.SetBinding(Label.TextProperty, new Binding("countryHappy"));
+                label3Left.SetBinding(Label.TextProperty, new Binding("CHappy"));
 
 
                 var label4Left = new Label
@@ -314,7 +331,7 @@ namespace ConquerTheWorld.Views
                     VerticalTextAlignment = TextAlignment.Center,
                     FontSize = 14
                 };
-                label4Left.SetBinding(Label.TextProperty, new Binding("countryUnstable"));
+                label4Left.SetBinding(Label.TextProperty, new Binding("CUnStable"));
 
                 var label5Left = new Label
                 {
@@ -324,7 +341,7 @@ namespace ConquerTheWorld.Views
                     VerticalTextAlignment = TextAlignment.Center,
                     FontSize = 14
                 };
-                label5Left.SetBinding(Label.TextProperty, new Binding("countrySad"));
+                label5Left.SetBinding(Label.TextProperty, new Binding("CSad"));
 
                 var label6Left = new Label
                 {
@@ -334,7 +351,7 @@ namespace ConquerTheWorld.Views
                     VerticalTextAlignment = TextAlignment.Center,
                     FontSize = 14
                 };
-                label6Left.SetBinding(Label.TextProperty, new Binding("countryVerySad"));
+                label6Left.SetBinding(Label.TextProperty, new Binding("CVSad"));
 
                 var grid = new Grid
                 {
