@@ -51,6 +51,7 @@ namespace ConquerTheWorld.Views
         public CountryMapPage() // Oluşturucu
         {
             InitializeComponent();
+            lstCountries.ItemTemplate = new DataTemplate(LoadStatusCell);
 
             adsdetailtext = App.Popupcoinadsdetail;
             CoinAdsButtonEnabled();
