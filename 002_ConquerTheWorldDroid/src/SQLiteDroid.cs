@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using ConquerTheWorld.Helper;
 using SQLite;
 using Xamarin.Forms;
 
@@ -10,7 +9,7 @@ namespace ConquerTheWorld.Droid
     /// <summary>
     /// The game's database file App.DbName in the personal folder.
     /// </summary>
-    public class SQLiteDroid : ISQLiteConnection
+    public class SQLiteDroid : ConquerTheWorld.Helper.ISQLiteConnection
     {
         public SQLiteConnection GetConnection()
         {
