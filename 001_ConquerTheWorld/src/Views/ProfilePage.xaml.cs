@@ -98,6 +98,8 @@ namespace ConquerTheWorld.Views
                     slName.IsVisible = true;
                     btnSave.IsVisible = true;
                 }
+                if (_lvlint > 2) { slNickName.IsVisible = true; }
+                if (_lvlint > 3) { slSex.IsVisible = true; }
 
                 LoadTopBar();
             }
