@@ -814,6 +814,7 @@ namespace ConquerTheWorld.Views
                 img = new Image
                 {
                     Source = imgsoruce,
+                    StyleId = imgsoruce,
                     WidthRequest = App.EmojiHW,
                     HeightRequest = App.EmojiHW,
                 };

@@ -41,7 +41,10 @@ namespace ConquerTheWorld.Views
         string adsdetailtext = "";
         bool _warninggoon = false;
         bool _stoptime = false;
+        int warResult = 0;
+        int warResultNext = 0;
         int _second = 0;
+        int _secondfirst = 0;
         int _finishtime = 0;
         int _additionaltimecount = 0;
         int _maxtappedemoji = 0;
@@ -169,7 +172,7 @@ namespace ConquerTheWorld.Views
                 }
                 else if (_warLast.WState == "6") //sure doldu (Ek sure almadın) Savasi bitir butonuna basmalısın
                 {
-                    string sslctname = ConquerTheWorld.Helper.CommonActions.FixText(_kaybedeceginulke.CName);
+                    string sslctname = ConquerTheWorld.Helper.CommonActions.FixTextdeda(_kaybedeceginulke.CName);
                     string eksure = "";
                     string tetik = "";
                     if (App.AppCltr == "tr")
