@@ -39,8 +39,8 @@ namespace AndroidHost
         public void Enqueue(Action action)
         {
             Interlocked.Increment(ref pending);
-            if (!queue.TryAdd(action))
-                Interlocked.Decrement(ref pending);
+            try { queue.Add(action); }
+            catch (InvalidOperationException) { Interlocked.Decrement(ref pending); } // stopped: dropped
         }
 
         public void PostAfter(TimeSpan delay, Action action)

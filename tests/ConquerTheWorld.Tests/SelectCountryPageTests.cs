@@ -27,7 +27,8 @@ namespace ConquerTheWorld.Tests
             Assert.Equal(turkey.CFirst, turkey.CVHappy);
             Assert.Equal(turkey.ID, profile.PCountryID);
             Assert.Equal(turkey.CFirst, profile.PTotalVHappy);
-            Assert.Equal(turkey.CFirst * 100, profile.PTotalCoin);
+            // SelectCountryWarPage adds the day's war coin as it opens.
+            Assert.Equal(turkey.CFirst * 100 + App.DailyWarCoin, profile.PTotalCoin);
             Assert.Equal("Seviye 1", profile.PLevel);
         }
 
