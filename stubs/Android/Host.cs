@@ -17,7 +17,7 @@ namespace AndroidHost
     /// <summary>The main thread: one loop whose SynchronizationContext brings awaits back to it.</summary>
     public sealed class MainLoop : SynchronizationContext
     {
-        public static MainLoop Current { get; private set; }
+        public static new MainLoop Current { get; private set; }
 
         readonly BlockingCollection<Action> queue = new BlockingCollection<Action>();
         readonly Thread thread;
