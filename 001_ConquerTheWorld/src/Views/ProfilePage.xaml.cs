@@ -98,8 +98,15 @@ namespace ConquerTheWorld.Views
                     slName.IsVisible = true;
                     btnSave.IsVisible = true;
                 }
-                if (_lvlint > 2) { slNickName.IsVisible = true; }
-                if (_lvlint > 3) { slSex.IsVisible = true; }
+                // Level 3 opens the nicknames and level 4 the choice of sex.
+                if (_lvlint > 2)
+                {
+                    slNickName.IsVisible = true;
+                }
+                if (_lvlint > 3)
+                {
+                    slSex.IsVisible = true;
+                }
 
                 LoadTopBar();
             }
