@@ -343,18 +343,10 @@ namespace ConquerTheWorld
 					}
 				}
 
+				// A new settings row holds 0 in every Show flag.
 				if (_sqlitemanager.MySettings_Get() == null)
 				{
-					MySettings _settings = new MySettings();
-					_settings.ShowEuropa = 0;
-					_settings.ShowAsia = 0;
-					_settings.ShowNortAmerica = 0;
-					_settings.ShowSouthAmerica = 0;
-					_settings.ShowAfrica = 0;
-					_settings.ShowAustralia = 0;
-					_settings.ShowAntartica = 0;
-					_settings.ShowWorld = 0;
-					_sqlitemanager.Insert(_settings);
+					_sqlitemanager.Insert(new MySettings());
 				}
 
 				// ProfilePage looks these up by exactly these names.
