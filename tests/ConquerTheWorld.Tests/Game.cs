@@ -40,6 +40,16 @@ namespace ConquerTheWorld.Tests
             return Host.Wait(7);
         }
 
+        /// <summary>Starts a fresh game, picks Turkey and taps Next: SelectCountryWarPage.</summary>
+        protected string PickTurkeyAndNext()
+        {
+            string screen = StartAndWait();
+            screen = Host.Pick(Find(screen, "picker:"), Db(m => m.Country_All()).FindIndex(c => c.CNameEng == "Turkey"));
+            Assert.Contains("Turkey", screen);
+            Host.Tap(Find(screen, "<next.png>"));
+            return Host.Wait(1);
+        }
+
         /// <summary>The number n of the line "[n] text" on the screen.</summary>
         protected static int Find(string screen, string text)
         {
