@@ -854,16 +854,10 @@ namespace ConquerTheWorld.Views
 
                     // Reaching the target wins the round. An earlier outcome, unless it was a
                     // timeout, is kept as warResultNext.
-                    if (_youfulltappedemoji == _maxtappedemoji)
+                    // A tap on an image whose StyleId equals "emojivhappy.png" is taken back below
+                    // and does not count toward the score, so it cannot win the round either.
+                    if (_youfulltappedemoji == _maxtappedemoji && img.StyleId != "emojivhappy.png")
                     {
-                        // A tap on an image whose StyleId equals "emojivhappy.png" is taken back
-                        // and does not count toward the score.
-                        if (img.StyleId == "emojivhappy.png")
-                        {
-                            //bu zaten bitirdiği için bu işlem gerçekleşmediği için bu yapı yapıldı
-                            _youtappedemoji -= 1;
-                            _youfulltappedemoji -= 1;
-                        }
                         SetComputerScoreText();
 
                         if (warResult == 0)
@@ -899,7 +893,7 @@ namespace ConquerTheWorld.Views
                             warResultNext = 2;
                         }
                     }
-                    else if (_youfulltappedemoji < _maxtappedemoji)
+                    else if (_youfulltappedemoji <= _maxtappedemoji)
                     {
                         if (img.StyleId == "emojivhappy.png")
                         {
