@@ -1,6 +1,7 @@
-// Stand-in for the ad network's rewarded video. An ad loads at once; Show plays it through
-// on the main loop as a finished video does: opened, started, then after a second rewarded and
-// closed. An ad requested after that arrives a second later, as a network would bring it.
+// Stand-in for the ad network's rewarded video, one instance a process as the SDK's. An ad loads
+// at once; Show plays it through on the main loop as a finished video does: opened, started,
+// then after a second rewarded and closed. An ad requested after that arrives a second later, as
+// a network would bring it; one still on its way when the activity starts again arrives then.
 using System;
 using Android.Gms.Ads.Reward;
 
@@ -21,12 +22,19 @@ namespace Android.Gms.Ads
 
     public static class MobileAds
     {
-        public static IRewardedVideoAd GetRewardedVideoAdInstance(Content.Context context) => new RewardedVideoAd();
+        static readonly RewardedVideoAd instance = new RewardedVideoAd();
+
+        public static IRewardedVideoAd GetRewardedVideoAdInstance(Content.Context context)
+        {
+            instance.Loaded();
+            return instance;
+        }
     }
 
     class RewardedVideoAd : IRewardedVideoAd
     {
         bool firstLoad = true;
+        bool loading;
 
         public bool IsLoaded { get; private set; }
         public string UserId { get; set; }
@@ -36,11 +44,17 @@ namespace Android.Gms.Ads
         {
             TimeSpan delay = firstLoad ? TimeSpan.Zero : TimeSpan.FromSeconds(1);
             firstLoad = false;
-            AndroidHost.MainLoop.Current.PostAfter(delay, () =>
-            {
-                IsLoaded = true;
-                RewardedVideoAdListener?.OnRewardedVideoAdLoaded();
-            });
+            loading = true;
+            AndroidHost.MainLoop.Current.PostAfter(delay, Loaded);
+        }
+
+        internal void Loaded()
+        {
+            if (!loading)
+                return;
+            loading = false;
+            IsLoaded = true;
+            RewardedVideoAdListener?.OnRewardedVideoAdLoaded();
         }
 
         public void Show()
