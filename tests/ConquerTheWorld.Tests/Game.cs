@@ -40,11 +40,37 @@ namespace ConquerTheWorld.Tests
             return Host.Wait(7);
         }
 
+        /// <summary>Picks Turkey as the home country and goes on to SelectCountryWarPage.</summary>
+        protected string PickTurkeyAndNext()
+        {
+            string screen = StartAndWait();
+            screen = Host.Pick(Find(screen, "picker:"), Db(m => m.Country_All()).FindIndex(c => c.CNameEng == "Turkey"));
+            Assert.Contains("Turkey", screen);
+            Host.Tap(Find(screen, "<next.png>"));
+            return Host.Wait(1);
+        }
+
+        /// <summary>Looks at the screen every quarter second until it shows text, for at most the given seconds.</summary>
+        protected string WaitFor(string text, double seconds)
+        {
+            string screen = Host.Look();
+            for (double waited = 0; !screen.Contains(text) && waited < seconds; waited += 0.25)
+                screen = Host.Wait(0.25);
+            return screen;
+        }
+
         /// <summary>The number n of the line "[n] text" on the screen.</summary>
         protected static int Find(string screen, string text)
         {
             string line = screen.Split(Environment.NewLine).First(l => l.StartsWith("[") && l.Contains(text));
             return int.Parse(line.Substring(1, line.IndexOf(']') - 1));
+        }
+
+        /// <summary>The index k of the picker item line "  k: name" on the screen.</summary>
+        protected static int Item(string screen, string name)
+        {
+            string line = screen.Split(Environment.NewLine).First(l => l.StartsWith("  ") && l.EndsWith(": " + name)).Trim();
+            return int.Parse(line.Substring(0, line.IndexOf(':')));
         }
 
         protected static T Db<T>(Func<SQLiteManager, T> query)
