@@ -40,11 +40,40 @@ namespace ConquerTheWorld.Tests
             return Host.Wait(7);
         }
 
+        /// <summary>Picks Turkey on SelectCountryPage and taps Next: a new game, on SelectCountryWarPage.</summary>
+        protected string PickTurkeyAndNext()
+        {
+            string screen = StartAndWait();
+            screen = Host.Pick(Find(screen, "picker:"), Db(m => m.Country_All()).FindIndex(c => c.CNameEng == "Turkey"));
+            Assert.Contains("Turkey", screen);
+            Host.Tap(Find(screen, "<next.png>"));
+            return Host.Wait(1);
+        }
+
+        /// <summary>
+        /// The screen once the page shows, looking a tenth of a second at a time for up to three
+        /// seconds: a page swapped after a Task.Delay may come after the main loop looked idle.
+        /// </summary>
+        protected string Until(string page)
+        {
+            string screen = Host.Look();
+            for (int i = 0; i < 30 && !screen.StartsWith("== " + page + Environment.NewLine); i++)
+                screen = Host.Wait(0.1);
+            return screen;
+        }
+
         /// <summary>The number n of the line "[n] text" on the screen.</summary>
         protected static int Find(string screen, string text)
         {
             string line = screen.Split(Environment.NewLine).First(l => l.StartsWith("[") && l.Contains(text));
             return int.Parse(line.Substring(1, line.IndexOf(']') - 1));
+        }
+
+        /// <summary>The k of the list row or picker item "  k: text..." on the screen.</summary>
+        protected static int Item(string screen, string text)
+        {
+            string line = screen.Split(Environment.NewLine).First(l => l.StartsWith("  ") && l.Contains(": ") && l.Substring(l.IndexOf(": ") + 2).StartsWith(text));
+            return int.Parse(line.Substring(0, line.IndexOf(':')).Trim());
         }
 
         protected static T Db<T>(Func<SQLiteManager, T> query)

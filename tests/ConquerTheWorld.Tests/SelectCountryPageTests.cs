@@ -6,15 +6,6 @@ namespace ConquerTheWorld.Tests
     /// <summary>SelectCountryPage: the choice of a home country, and a new game.</summary>
     public class SelectCountryPageTests : Game
     {
-        string PickTurkeyAndNext()
-        {
-            string screen = StartAndWait();
-            screen = Host.Pick(Find(screen, "picker:"), Db(m => m.Country_All()).FindIndex(c => c.CNameEng == "Turkey"));
-            Assert.Contains("Turkey", screen);
-            Host.Tap(Find(screen, "<next.png>"));
-            return Host.Wait(1);
-        }
-
         [Fact]
         public void PickAndNextMakesTheHomeCountryOurs()
         {
