@@ -66,11 +66,11 @@ namespace ConquerTheWorld.Tests
             return int.Parse(line.Substring(1, line.IndexOf(']') - 1));
         }
 
-        /// <summary>The index k of the picker item line "  k: name" on the screen.</summary>
-        protected static int Item(string screen, string name)
+        /// <summary>The k of the list row or picker item "  k: text..." on the screen.</summary>
+        protected static int Item(string screen, string text)
         {
-            string line = screen.Split(Environment.NewLine).First(l => l.StartsWith("  ") && l.EndsWith(": " + name)).Trim();
-            return int.Parse(line.Substring(0, line.IndexOf(':')));
+            string line = screen.Split(Environment.NewLine).First(l => l.StartsWith("  ") && l.Contains(": ") && (l.Substring(l.IndexOf(": ") + 2) + " ").StartsWith(text + " "));
+            return int.Parse(line.Substring(0, line.IndexOf(':')).Trim());
         }
 
         protected static T Db<T>(Func<SQLiteManager, T> query)
