@@ -86,10 +86,6 @@ namespace ConquerTheWorld.Tests
             Assert.Equal(coins + App.WatchAdsCoin, Db(m => m.MyProfile_Get()).PTotalCoin);
             // Exactly this toast: the day's war coin toast starts with the same words.
             Assert.Contains("TOAST: " + App.WatchAdsCoin + " coins added to your account.", Launcher.Log);
-
-            // MainActivity's ad flags are static: leave the next ad loaded for the tests after this one.
-            Host.Tap(Find(screen, "] " + (coins + App.WatchAdsCoin)));
-            WaitFor("] Watch Ad", 5);
         }
 
         /// <summary>Taps the coin label, waits for the ad to load, watches it and waits for the coins.</summary>
