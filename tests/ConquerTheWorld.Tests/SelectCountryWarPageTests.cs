@@ -1,6 +1,8 @@
 using System;
 using AndroidHost;
+using System.Linq;
 using ConquerTheWorld.Models;
+using Plugin.InAppBilling;
 using Xunit;
 
 namespace ConquerTheWorld.Tests
@@ -86,6 +88,26 @@ namespace ConquerTheWorld.Tests
             Assert.Equal(coins + App.WatchAdsCoin, Db(m => m.MyProfile_Get()).PTotalCoin);
             // Exactly this toast: the day's war coin toast starts with the same words.
             Assert.Contains("TOAST: " + App.WatchAdsCoin + " coins added to your account.", Launcher.Log);
+        }
+
+        /// <summary>The store answers unpaid; only when a test has it take the payment are the coins added.</summary>
+        [Theory]
+        [InlineData(false, 0, "did not purchase!")]
+        [InlineData(true, 1000, "1000 coins added to your account.")]
+        public void BuyingCoinsAddsThemOnlyWhenTheStoreTookThePayment(bool paid, int added, string toast)
+        {
+            string screen = PickTurkeyAndNext();
+            int coins = Db(m => m.MyProfile_Get()).PTotalCoin;
+            screen = Host.Tap(Find(screen, "] " + coins));
+            screen = Host.Tap(Find(screen, "] Buy Coins"));
+            // The buy buttons of the 1000, 5000 and 10000 coin packs are the last three.
+            int[] buy = screen.Split(NL).Where(l => l.StartsWith("[") && l.EndsWith("] Buy Coins")).Select(l => int.Parse(l.Substring(1, l.IndexOf(']') - 1))).ToArray();
+            CrossInAppBilling.Current.Paid = paid;
+
+            Host.Tap(buy[buy.Length - 3]);
+
+            Assert.True(Toasted(toast));
+            Assert.Equal(coins + added, Db(m => m.MyProfile_Get()).PTotalCoin);
         }
 
         /// <summary>Taps the coin label, waits for the ad to load, watches it and waits for the coins.</summary>
