@@ -107,7 +107,7 @@ namespace AndroidHost
         static Launcher()
         {
             MessagingCenter.Subscribe<Page, AlertArguments>(typeof(Launcher), Page.AlertSignalName,
-                (page, args) => { Current.alert = args; Print("ALERT " + args.Title + ": " + args.Message + (args.Accept != null ? " [yes: " + args.Accept + "]" : "") + " [no: " + args.Cancel + "]"); });
+                (page, args) => Current.alert = args);
         }
 
         Launcher() { }
