@@ -63,8 +63,11 @@ namespace ConquerTheWorld.Tests
         protected static int Find(string screen, string text)
         {
             string line = screen.Split(Environment.NewLine).First(l => l.StartsWith("[") && l.Contains(text));
-            return int.Parse(line.Substring(1, line.IndexOf(']') - 1));
+            return Number(line);
         }
+
+        /// <summary>The n of a screen line "[n] ...".</summary>
+        protected static int Number(string line) => int.Parse(line.Substring(1, line.IndexOf(']') - 1));
 
         /// <summary>The k of the list row or picker item "  k: text..." on the screen.</summary>
         protected static int Item(string screen, string text)

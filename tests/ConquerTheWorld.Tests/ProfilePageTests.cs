@@ -30,7 +30,7 @@ namespace ConquerTheWorld.Tests
         {
             string[] lines = screen.Split(Environment.NewLine);
             string line = lines[Array.IndexOf(lines, text) + 1];
-            return int.Parse(line.Substring(1, line.IndexOf(']') - 1));
+            return Number(line);
         }
 
         [Fact]

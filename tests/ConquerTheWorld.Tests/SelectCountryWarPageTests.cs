@@ -101,7 +101,7 @@ namespace ConquerTheWorld.Tests
             screen = Host.Tap(Find(screen, "] " + coins));
             screen = Host.Tap(Find(screen, "] Buy Coins"));
             // The buy buttons of the 1000, 5000 and 10000 coin packs are the last three.
-            int[] buy = screen.Split(NL).Where(l => l.StartsWith("[") && l.EndsWith("] Buy Coins")).Select(l => int.Parse(l.Substring(1, l.IndexOf(']') - 1))).ToArray();
+            int[] buy = screen.Split(NL).Where(l => l.StartsWith("[") && l.EndsWith("] Buy Coins")).Select(Number).ToArray();
             CrossInAppBilling.Current.Paid = paid;
 
             Host.Tap(buy[buy.Length - 3]);

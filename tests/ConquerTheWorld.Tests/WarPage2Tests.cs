@@ -18,8 +18,7 @@ namespace ConquerTheWorld.Tests
         string OpenWarPage2()
         {
             string screen = PickTurkeyAndNext();
-            string greece = screen.Split(Environment.NewLine).First(l => l.EndsWith(": Greece"));
-            screen = Host.Pick(Find(screen, "picker:"), int.Parse(greece.Split(':')[0]));
+            screen = Host.Pick(Find(screen, "picker:"), Item(screen, "Greece"));
             Host.Tap(Find(screen, "<next.png>"));
             Assert.StartsWith("== WarPage", Host.Wait(1));
             Assert.Equal("0", Db(m => m.Wars_GetLast()).WState);
