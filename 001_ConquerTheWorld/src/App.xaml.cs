@@ -17,16 +17,16 @@ namespace ConquerTheWorld
         public static bool WarPageWaitGifReload { get; set; } = true;
         public static List<Country> _LCList{ get; set; } = new List<Country>();
         /// <summary>
-        /// These static initializers run before the constructor sets AppResources.Culture, so these
-        /// texts come from whatever culture is current when the type initializes.
+        /// The popup texts are read by the constructor once it has set AppResources.Culture, so
+        /// they come in the device's language.
         /// </summary>
-        public static string Popupcoinadsdetail { get; set; } = AppResources.GenelCoinAciklama1 + AppResources.GenelCoinAciklama2;
+        public static string Popupcoinadsdetail { get; set; }
         public static int WatchAdsCoin { get; set; } = 100;
         public static int DailyWarCoin { get; set; } = 100;
         public static int DailyAdsCoin { get; set; } = 100;
-        public static string Popupcoinadsbuttonloading { get; set; } = AppResources.GenelBekleyin;
-        public static string Popupcoinadsbuttonloadingnotinternet { get; set; } = AppResources.GenelInternetYok;
-        public static string Popuploadinggeneral { get; set; } = AppResources.GenelLutfenBekleyiniz + "...";
+        public static string Popupcoinadsbuttonloading { get; set; }
+        public static string Popupcoinadsbuttonloadingnotinternet { get; set; }
+        public static string Popuploadinggeneral { get; set; }
         public static double ScreenW{ get; set; } = 0;
         public static double ScreenH { get; set; } = 0;
         public static int RLWarMaxH { get; set; } = 0;
@@ -43,6 +43,10 @@ namespace ConquerTheWorld
             DependencyService.Get<ILocalize>().SetLocale();
             var cInfo = DependencyService.Get<ILocalize>().GetCurrentCultureInfo();
             AppResources.Culture = cInfo;
+            Popupcoinadsdetail = AppResources.GenelCoinAciklama1 + AppResources.GenelCoinAciklama2;
+            Popupcoinadsbuttonloading = AppResources.GenelBekleyin;
+            Popupcoinadsbuttonloadingnotinternet = AppResources.GenelInternetYok;
+            Popuploadinggeneral = AppResources.GenelLutfenBekleyiniz + "...";
             // Only the exact name "tr-TR" switches to "tr"; every other culture keeps "eng".
             if (cInfo.Name == "tr-TR")
                 AppCltr = "tr";
