@@ -84,6 +84,9 @@ namespace Android.App
 
         /// <summary>What Android does when it starts the activity.</summary>
         internal void Create(OS.Bundle savedInstanceState) => OnCreate(savedInstanceState);
+
+        /// <summary>Finishes this activity and those under it in its task: the game closes.</summary>
+        public void FinishAffinity() => AndroidHost.Launcher.Current.Finish();
     }
 }
 

@@ -104,6 +104,9 @@ namespace AndroidHost
 
         public List<Exception> Errors { get; } = new List<Exception>();
 
+        /// <summary>True once the activity has finished: the game is closed and takes no more commands.</summary>
+        public bool Finished { get; private set; }
+
         static Launcher()
         {
             MessagingCenter.Subscribe<Page, AlertArguments>(typeof(Launcher), Page.AlertSignalName,
@@ -132,6 +135,12 @@ namespace AndroidHost
             Current.loop.Invoke(() => { activity.Create(null); return 0; });
             Current.Look();
             return Current;
+        }
+
+        internal void Finish()
+        {
+            Finished = true;
+            loop.Stop();
         }
 
         internal void Fail(Exception e)
@@ -165,7 +174,7 @@ namespace AndroidHost
         public string Look()
         {
             loop.WaitIdle();
-            string screen = loop.Invoke(Render);
+            string screen = Finished ? "== closed" : loop.Invoke(Render);
             Print(screen);
             return screen;
         }
@@ -216,7 +225,7 @@ namespace AndroidHost
         public void Run(TextReader input)
         {
             string line;
-            while ((line = input.ReadLine()) != null)
+            while (!Finished && (line = input.ReadLine()) != null)
             {
                 string[] words = line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
                 if (words.Length == 0)

@@ -37,6 +37,19 @@ namespace ConquerTheWorld.Tests
         }
 
         [Fact]
+        public void HardwareBackAndYesClosesTheGame()
+        {
+            string screen = StartAndWait();
+
+            screen = Host.Back();
+            Assert.Contains("ALERT Exit", screen);
+            screen = Host.Yes();
+
+            Assert.Equal("== closed", screen);
+            Assert.True(Host.Finished);
+        }
+
+        [Fact]
         public void BackAndYesStartsANewGame()
         {
             PickTurkeyAndNext();

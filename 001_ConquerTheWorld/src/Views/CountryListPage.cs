@@ -26,7 +26,7 @@ namespace ConquerTheWorld.Views
                 if (await DisplayAlert(Resx.AppResources.GenelGeriButonBaslik, msg, Resx.AppResources.GenelGeriButonAccept, Resx.AppResources.GenelGeriButonCancel))
                 {
                     base.OnBackButtonPressed();
-                    Process.GetCurrentProcess().CloseMainWindow();
+                    DependencyService.Get<ICloseApplication>().CloseApplication();
                 }
             });
             return true;

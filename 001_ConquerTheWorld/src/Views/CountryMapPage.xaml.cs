@@ -29,7 +29,7 @@ namespace ConquerTheWorld.Views
                 if (answer)
                 {
                     base.OnBackButtonPressed();
-                    System.Diagnostics.Process.GetCurrentProcess().CloseMainWindow();
+                    DependencyService.Get<ICloseApplication>().CloseApplication();
                 }
             });
 

@@ -30,7 +30,7 @@ namespace ConquerTheWorld.Views
                 {
                     base.OnBackButtonPressed();
 
-                    System.Diagnostics.Process.GetCurrentProcess().CloseMainWindow();
+                    DependencyService.Get<ICloseApplication>().CloseApplication();
                 }
             });
 

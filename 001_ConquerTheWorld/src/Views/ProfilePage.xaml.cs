@@ -26,7 +26,7 @@ namespace ConquerTheWorld.Views
                 if (rslt)
                 {
                     base.OnBackButtonPressed();
-                    Process.GetCurrentProcess().CloseMainWindow();
+                    DependencyService.Get<ICloseApplication>().CloseApplication();
                 }
             });
             return true;

@@ -35,9 +35,9 @@ namespace ConquerTheWorld.Views
                 if (result)
                 {
                     base.OnBackButtonPressed();
-                    // Closing the main window is the only exit path here; base.OnBackButtonPressed
-                    // above is called only for its side effects, and its result is ignored.
-                    System.Diagnostics.Process.GetCurrentProcess().CloseMainWindow();
+                    // Closing the app is the only exit path here; base.OnBackButtonPressed above is
+                    // called only for its side effects, and its result is ignored.
+                    DependencyService.Get<ICloseApplication>().CloseApplication();
                 }
             });
             return true;

@@ -34,7 +34,7 @@ namespace ConquerTheWorld.Views
                 if (answer)
                 {
                     base.OnBackButtonPressed();
-                    Process.GetCurrentProcess().CloseMainWindow();
+                    DependencyService.Get<ICloseApplication>().CloseApplication();
                 }
             });
 

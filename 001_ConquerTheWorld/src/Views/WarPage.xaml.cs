@@ -28,10 +28,10 @@ namespace ConquerTheWorld.Views
                 var answer = await DisplayAlert(AppResources.GenelGeriButonBaslik, msg, AppResources.GenelGeriButonAccept, AppResources.GenelGeriButonCancel);
                 if (answer)
                 {
-                    // Reached only after the player confirms. The main window is then closed so
-                    // the app exits instead of going to a previous page.
+                    // Reached only after the player confirms. The app is then closed instead of
+                    // going to a previous page.
                     base.OnBackButtonPressed();
-                    System.Diagnostics.Process.GetCurrentProcess().CloseMainWindow();
+                    DependencyService.Get<ICloseApplication>().CloseApplication();
                 }
             });
             return true;

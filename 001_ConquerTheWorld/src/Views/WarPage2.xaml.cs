@@ -20,7 +20,7 @@ namespace ConquerTheWorld.Views
                 if (result)
                 {
                     base.OnBackButtonPressed();
-                    System.Diagnostics.Process.GetCurrentProcess().CloseMainWindow();
+                    DependencyService.Get<ICloseApplication>().CloseApplication();
                 }
             });
             // Returning true consumes the back press in every case; the exit question is shown

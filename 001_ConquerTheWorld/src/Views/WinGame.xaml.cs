@@ -25,7 +25,7 @@ namespace ConquerTheWorld.Views
                 }
                 if (await DisplayAlert(ConquerTheWorld.Resx.AppResources.GenelGeriButonBaslik, msg, ConquerTheWorld.Resx.AppResources.GenelGeriButonAccept, ConquerTheWorld.Resx.AppResources.GenelGeriButonCancel)) {
                     base.OnBackButtonPressed();
-                    Process.GetCurrentProcess().CloseMainWindow();
+                    DependencyService.Get<ICloseApplication>().CloseApplication();
                 }
             });
             // Returning true always keeps the back press from the system; the app closes only if
