@@ -87,6 +87,16 @@ namespace ConquerTheWorld.Tests
             Assert.Equal(0, profile.PCountryWarID);
         }
 
+        [Fact]
+        public void AWarWhoseEnemyIsNoLongerStoredStillOpens()
+        {
+            StartWar("Armenia");
+            Host.Quit();
+            Db(m => { MyProfile p = m.MyProfile_Get(); p.PCountryWarID = 0; return m.Update(p); });
+
+            Assert.StartsWith("== WarPage", StartAndWait());
+        }
+
         /// <summary>Armenia has 1 happy person: a 7 s round, with no tap it times out long before 20 misses.</summary>
         [Fact]
         public void WhenTheTimeRunsOutExtraTimeIsBoughtAndTheRoundGoesOn()

@@ -223,10 +223,10 @@ namespace ConquerTheWorld.Views
                     parga+= " Hazır olduğunda mücadeleyi başlat ve gönülleri fethet!";
                 }
                 
-                string snamectr = slctCountryWar.CNameEng;
+                string snamectr = slctCountryWar?.CNameEng;
                 if (App.AppCltr == "tr")
                 {
-                    snamectr = slctCountryWar.CName;
+                    snamectr = slctCountryWar?.CName;
                 }
                 lblComputer.Text = snamectr;
 

@@ -31,6 +31,7 @@ namespace ConquerTheWorld.Views
                         // Each lost country costs 100 coins per CFirst unit; a country with CFirst
                         // 4 costs 400.
                         losecoin += (cntry.CFirst * 100);
+                        _profile.PTotalSad -= cntry.CSad;
                         _profile.PTotalVSad -= cntry.CVSad;
                         cntry.CIsHalfLose = 0;
                         cntry.CLast = cntry.CWarFirst;
@@ -57,10 +58,9 @@ namespace ConquerTheWorld.Views
 
                     }
                 }
-                // The country lost in the current fight is taken from App._LCList[0] and reset the
-                // same way, but it also gives back its CSad to PTotalSad, which the loop above
-                // does not.
-                Country lastcntry = App._LCList[0];
+                // The country lost in the current fight is the first of App._LCList, if any, and
+                // is reset the same way.
+                Country lastcntry = App._LCList.FirstOrDefault();
                 if (lastcntry != null)
                 {
                     losecoin += (lastcntry.CFirst * 100);

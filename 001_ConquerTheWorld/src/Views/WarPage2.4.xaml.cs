@@ -323,12 +323,12 @@ namespace ConquerTheWorld.Views
                             {
                                 Country ifirstorlast = null;
                                 List<Country> lstCountryMys = manager.Country_MyAll();
-                                if (lstCountryMys.Count == 1)
+                                if (lstCountryMys.Count == 1 || App._LCList.Count == 0)
                                 {
-                                    // When the player owns a single country, that country takes
-                                    // the loss. Otherwise the first entry of App._LCList, built by
-                                    // ControlLoseMaxSoldier, takes it. If the list is empty,
-                                    // ifirstorlast stays null.
+                                    // When the player owns a single country, or no other country
+                                    // is left at risk, the home country takes the loss. Otherwise
+                                    // the first entry of App._LCList, built by
+                                    // ControlLoseMaxSoldier, takes it.
                                     ifirstorlast = manager.Country_ByID(MyCountry.ID);
                                 }
                                 else
@@ -824,12 +824,11 @@ namespace ConquerTheWorld.Views
                 else if (seviye == 2)//3 er kayıp
                 {
                     // Higher levels allow fewer losses: 4, 3, 2, then 1 country, minus those
-                    // already lost. Indexing App._LCList throws when it holds fewer entries than
-                    // the allowance.
+                    // already lost, and no more than App._LCList holds.
                     int ifor = 4 - ourcountry;
                     if (ifor > 0)
                     {
-                        for (int i = 0; i < ifor; i++)
+                        for (int i = 0; i < ifor && i < App._LCList.Count; i++)
                         {
                             Country gulg = App._LCList[i];
                             lstOur.Add(gulg);
@@ -841,7 +840,7 @@ namespace ConquerTheWorld.Views
                     int ifor = 3 - ourcountry;
                     if (ifor > 0)
                     {
-                        for (int i = 0; i < ifor; i++)
+                        for (int i = 0; i < ifor && i < App._LCList.Count; i++)
                         {
                             Country gulg = App._LCList[i];
                             lstOur.Add(gulg);
@@ -853,7 +852,7 @@ namespace ConquerTheWorld.Views
                     int ifor = 2 - ourcountry;
                     if (ifor > 0)
                     {
-                        for (int i = 0; i < ifor; i++)
+                        for (int i = 0; i < ifor && i < App._LCList.Count; i++)
                         {
                             Country gulg = App._LCList[i];
                             lstOur.Add(gulg);
@@ -865,7 +864,7 @@ namespace ConquerTheWorld.Views
                     int ifor = 1 - ourcountry;
                     if (ifor > 0)
                     {
-                        for (int i = 0; i < ifor; i++)
+                        for (int i = 0; i < ifor && i < App._LCList.Count; i++)
                         {
                             Country gulg = App._LCList[i];
                             lstOur.Add(gulg);

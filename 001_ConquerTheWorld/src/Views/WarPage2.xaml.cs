@@ -188,9 +188,7 @@ namespace ConquerTheWorld.Views
                 _detailtext += " Hazır olduğunda mücadeleyi başlat ve gönülleri fethet!";
 
 
-                // This line assumes slctCountryWar is not null, even though the block above checks
-                // for null.
-                lblComputer.Text = slctCountryWar.CName;
+                lblComputer.Text = slctCountryWar?.CName;
                 DetailText(_detailtext, 10);
             }
 
