@@ -218,8 +218,8 @@ namespace ConquerTheWorld.Views
                     _profile.PIsWarOver = 1; // ilk başta savaş bitmiş olacağı için savaşa gidebilsinler
 
                     // Country data is updated only when the profile insert reports affected rows;
-                    // a zero result leaves the loading popup visible, with Back and Next still
-                    // hidden.
+                    // a zero result drops the unsaved profile and brings the page back, so the
+                    // player can try again.
                     int rslt = manager.Insert(_profile);
                     if (rslt != 0)
                     {
@@ -243,6 +243,10 @@ namespace ConquerTheWorld.Views
                     }
                     else {
                         manager.Dispose();
+                        _profile = null;
+                        PopUpLoading.IsVisible = false;
+                        btnBack.IsVisible = true;
+                        btnNext.IsVisible = true;
                     }
                 }
                 else

@@ -327,6 +327,10 @@ namespace ConquerTheWorld.Views
                         onClickWar(null, null);
                     }
                 }
+                else
+                {
+                    manager.Dispose();
+                }
             }
             else
             {
