@@ -69,7 +69,7 @@ namespace ConquerTheWorld.Droid
 
                     AdMobAdapter adMobAdapter = new AdMobAdapter();
 
-                    var adRequest = new AdRequest.Builder().Build();
+                    var adRequest = new AdRequest.Builder().AddNetworkExtrasBundle(adMobAdapter.Class, bundle).Build();
 
                     RewardedVideoAd.UserId = "pub-0000000000000000";
                     RewardedVideoAd.LoadAd(AD_UNIT_ID, adRequest);

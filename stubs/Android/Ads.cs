@@ -7,7 +7,7 @@ using Android.Gms.Ads.Reward;
 
 namespace Google.Ads.Mediation.Admob
 {
-    public class AdMobAdapter { }
+    public class AdMobAdapter : Java.Lang.Object { }
 }
 
 namespace Android.Gms.Ads
@@ -16,6 +16,9 @@ namespace Android.Gms.Ads
     {
         public class Builder
         {
+            /// <summary>The stand-in network has no use for an adapter's extras.</summary>
+            public Builder AddNetworkExtrasBundle(Java.Lang.Class adapterClass, OS.Bundle networkExtras) => this;
+
             public AdRequest Build() => new AdRequest();
         }
     }

@@ -2,6 +2,16 @@
 // Android here: the activity's life cycle is driven by the host (Host.cs).
 using System;
 
+namespace Java.Lang
+{
+    public class Object
+    {
+        public Class Class => new Class();
+    }
+
+    public class Class { }
+}
+
 namespace Android.OS
 {
     public class Bundle
