@@ -99,7 +99,8 @@ namespace ConquerTheWorld.Tests
             string screen = PickTurkeyAndNext();
             int coins = Db(m => m.MyProfile_Get()).PTotalCoin;
             screen = Host.Tap(Find(screen, "] " + coins));
-            screen = Host.Tap(Find(screen, "] Buy Coins"));
+            Host.Tap(Find(screen, "] Buy Coins"));
+            screen = WaitFor("10000 coin", 3);
             // The buy buttons of the 1000, 5000 and 10000 coin packs are the last three.
             int[] buy = screen.Split(NL).Where(l => l.StartsWith("[") && l.EndsWith("] Buy Coins")).Select(Number).ToArray();
             CrossInAppBilling.Current.Paid = paid;

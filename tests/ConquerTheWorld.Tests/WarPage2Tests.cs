@@ -150,7 +150,8 @@ namespace ConquerTheWorld.Tests
                 m.Insert(new LoseCountry { WarID = 0, LCID = m.Country_ByName("Arnavutluk").ID, LCName = "Arnavutluk" });
             });
 
-            screen = Host.Tap(Find(screen, "Struggle"));
+            Host.Tap(Find(screen, "Struggle"));
+            screen = WaitFor("Arnavutluk", 5);
             Assert.Contains("Arnavutluk", screen);
             Host.Tap(Find(screen, "] Continue"));
 
