@@ -125,7 +125,7 @@ namespace ConquerTheWorld.Tests
                     m.Insert(new RoadMap { WarID = war, RMState = state });
             });
 
-            screen = Host.Tap(Find(screen, "Struggle"));
+            Host.Tap(Find(screen, "Struggle"));
             screen = WaitFor("very happy", 10);
 
             Assert.Contains("All the people in Greece are very happy", screen);
