@@ -11,7 +11,7 @@ namespace Plugin.InAppBilling.Abstractions
 
     public enum PurchaseState { Purchased, Canceled, Failed, Unknown }
 
-    public enum PurchaseError { AppStoreUnavailable, BillingUnavailable, PaymentInvalid, PaymentNotAllowed, InvalidPurchase }
+    public enum PurchaseError { AppStoreUnavailable, BillingUnavailable, PaymentInvalid, PaymentNotAllowed }
 
     public class InAppBillingProduct
     {

@@ -207,7 +207,7 @@ namespace ConquerTheWorld.Views
                     case PurchaseError.BillingUnavailable:
                         message = "Billing seems to be unavailable, please try again later.";
                         break;
-                    case PurchaseError.InvalidPurchase:
+                    case PurchaseError.PaymentInvalid:
                         message = "Payment seems to be invalid, please try again.";
                         break;
                     case PurchaseError.PaymentNotAllowed:
