@@ -53,8 +53,8 @@ namespace ConquerTheWorld
 				if(_dp.DPDate < _dtime)
 				{
 					_dp.DPDate = _dtime;
-					_dp.DPWarIsCompleted = 0;
-					_dp.DPAdsIsCompleted = 0;
+					_dp.DPWarIsCompleted = (int)Numbers.YapildiYapilmadi.yapilmadi;
+					_dp.DPAdsIsCompleted = (int)Numbers.YapildiYapilmadi.yapilmadi;
 					_dp.DPGoodMorning = 0;
 					_dp.DPGoodAfternoon = 0;
 					_dp.DPGoodNight = 0;
@@ -67,8 +67,8 @@ namespace ConquerTheWorld
 			{
 				_dp = new DailyProcess();
 				_dp.DPDate = _dtime;
-				_dp.DPWarIsCompleted = 0;
-				_dp.DPAdsIsCompleted = 0;
+				_dp.DPWarIsCompleted = (int)Numbers.YapildiYapilmadi.yapilmadi;
+				_dp.DPAdsIsCompleted = (int)Numbers.YapildiYapilmadi.yapilmadi;
 				_dp.DPGoodMorning = 0;
 				_dp.DPGoodAfternoon = 0;
 				_dp.DPGoodNight = 0;

@@ -529,9 +529,9 @@ namespace ConquerTheWorld.Views
                     var _dp = manager.DailyProcess_Get();
                     if (_dp != null)
                     {
-                        if (_dp.DPAdsIsCompleted == 0)
+                        if (_dp.DPAdsIsCompleted == (int)Numbers.YapildiYapilmadi.yapilmadi)
                         {
-                            _dp.DPAdsIsCompleted = 1;
+                            _dp.DPAdsIsCompleted = (int)Numbers.YapildiYapilmadi.yapildi;
 
                             _profile.PTotalCoin += App.DailyAdsCoin;
 

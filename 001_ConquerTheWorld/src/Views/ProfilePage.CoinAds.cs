@@ -57,9 +57,9 @@ namespace ConquerTheWorld.Views
                         // The daily bonus is added only when a DailyProcess row exists and is not
                         // yet completed. For example, with WatchAdsCoin 10 and DailyAdsCoin 20 the
                         // first ad gives 30.
-                        if (_dp.DPAdsIsCompleted == 0)
+                        if (_dp.DPAdsIsCompleted == (int)Numbers.YapildiYapilmadi.yapilmadi)
                         {
-                            _dp.DPAdsIsCompleted = 1;
+                            _dp.DPAdsIsCompleted = (int)Numbers.YapildiYapilmadi.yapildi;
                             _profile.PTotalCoin = _profile.PTotalCoin + App.DailyAdsCoin;
                             msg = "Hesabına " + (App.WatchAdsCoin + App.DailyAdsCoin) + " coin eklendi.";
                             msg = msg + Environment.NewLine + "Her gün ilk izlediğin reklamda hesabına günlük " + App.DailyAdsCoin + " coin eklenecek.";

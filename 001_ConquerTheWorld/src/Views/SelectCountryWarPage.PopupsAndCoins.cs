@@ -279,9 +279,9 @@ namespace ConquerTheWorld.Views
                     DailyProcess _dp = manager.DailyProcess_Get();
                     if (_dp != null)
                     {
-                        if (_dp.DPAdsIsCompleted == 0)
+                        if (_dp.DPAdsIsCompleted == (int)Numbers.YapildiYapilmadi.yapilmadi)
                         {
-                            _dp.DPAdsIsCompleted = 1;
+                            _dp.DPAdsIsCompleted = (int)Numbers.YapildiYapilmadi.yapildi;
                             _profile.PTotalCoin += App.DailyAdsCoin;
                             msg = "Hesabına " + (App.WatchAdsCoin + App.DailyAdsCoin) + " coin eklendi.";
                             msg += Environment.NewLine + "Her gün ilk izlediğin reklamda hesabına günlük " + App.DailyAdsCoin + " coin eklenecek.";

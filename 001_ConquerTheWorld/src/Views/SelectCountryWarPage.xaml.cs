@@ -225,9 +225,9 @@ namespace ConquerTheWorld.Views
                     DailyProcess _dp = _manager.DailyProcess_Get();
                     if (_dp != null)
                     {
-                        if (_dp.DPWarIsCompleted == 0)
+                        if (_dp.DPWarIsCompleted == (int)Numbers.YapildiYapilmadi.yapilmadi)
                         {
-                            _dp.DPWarIsCompleted = 1;
+                            _dp.DPWarIsCompleted = (int)Numbers.YapildiYapilmadi.yapildi;
                             int reslt = _manager.Update<DailyProcess>(_dp);
                             if (reslt != 0)
                             {
@@ -249,8 +249,8 @@ namespace ConquerTheWorld.Views
                         DateTime dtime = Convert.ToDateTime(DateTime.Now.ToShortDateString());
                         _dp = new DailyProcess();
                         _dp.DPDate = dtime;
-                        _dp.DPWarIsCompleted = 1;
-                        _dp.DPAdsIsCompleted = 0;
+                        _dp.DPWarIsCompleted = (int)Numbers.YapildiYapilmadi.yapildi;
+                        _dp.DPAdsIsCompleted = (int)Numbers.YapildiYapilmadi.yapilmadi;
                         _dp.DPGoodMorning = 0;
                         _dp.DPGoodAfternoon = 0;
                         _dp.DPGoodNight = 0;

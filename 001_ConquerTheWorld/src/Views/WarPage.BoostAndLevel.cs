@@ -587,9 +587,9 @@ namespace ConquerTheWorld.Views
                     {
                         // The daily bonus is added once while the flag is 0 and the flag is set so
                         // later ads that day pay only the normal amount.
-                        if (_dp.DPAdsIsCompleted == 0)
+                        if (_dp.DPAdsIsCompleted == (int)Numbers.YapildiYapilmadi.yapilmadi)
                         {
-                            _dp.DPAdsIsCompleted = 1;
+                            _dp.DPAdsIsCompleted = (int)Numbers.YapildiYapilmadi.yapildi;
                             _profile.PTotalCoin += App.DailyAdsCoin;
                             msg = "Hesabına " + (App.WatchAdsCoin + App.DailyAdsCoin).ToString() + " coin eklendi." + System.Environment.NewLine + "Her gün ilk izlediğin reklamda hesabına günlük " + App.DailyAdsCoin.ToString() + " coin eklenecek.";
 

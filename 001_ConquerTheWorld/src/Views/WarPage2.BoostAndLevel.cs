@@ -749,9 +749,9 @@ namespace ConquerTheWorld.Views
                     if (_dp != null)
                     {
                         //Daily ads coin
-                        if (_dp.DPAdsIsCompleted == 0)
+                        if (_dp.DPAdsIsCompleted == (int)Numbers.YapildiYapilmadi.yapilmadi)
                         {
-                            _dp.DPAdsIsCompleted = 1;
+                            _dp.DPAdsIsCompleted = (int)Numbers.YapildiYapilmadi.yapildi;
                             // The daily bonus is added only while DPAdsIsCompleted is 0, and the
                             // flag is set to 1 here. With 100 coins per ad, the first ad of the
                             // day gives 100 + DailyAdsCoin and every later ad gives 100.

@@ -94,9 +94,9 @@ namespace ConquerTheWorld.Views
                     {
                         // The daily bonus is paid only while DPAdsIsCompleted is 0; setting it to
                         // 1 blocks it for later ads.
-                        if (_dp.DPAdsIsCompleted == 0)
+                        if (_dp.DPAdsIsCompleted == (int)Numbers.YapildiYapilmadi.yapilmadi)
                         {
-                            _dp.DPAdsIsCompleted = 1;
+                            _dp.DPAdsIsCompleted = (int)Numbers.YapildiYapilmadi.yapildi;
                             _profile.PTotalCoin += App.DailyAdsCoin;
                             msg = "Hesabına " + (100 + App.DailyAdsCoin).ToString() + " coin eklendi.";
                             msg += System.Environment.NewLine + "Her gün ilk izlediğin reklamda hesabına günlük " + App.DailyAdsCoin.ToString() + " coin eklenecek.";
