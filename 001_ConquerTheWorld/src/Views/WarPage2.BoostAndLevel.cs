@@ -743,7 +743,7 @@ namespace ConquerTheWorld.Views
                 if (_profile != null)
                 {
                     SQLiteManager manager = new SQLiteManager();
-                    _profile.PTotalCoin = _profile.PTotalCoin + 100;
+                    _profile.PTotalCoin = _profile.PTotalCoin + App.WatchAdsCoin;
                     string msg = "Hesabına 100 coin eklendi.";
                     DailyProcess _dp = manager.DailyProcess_Get();
                     if (_dp != null)
@@ -756,7 +756,7 @@ namespace ConquerTheWorld.Views
                             // flag is set to 1 here. With 100 coins per ad, the first ad of the
                             // day gives 100 + DailyAdsCoin and every later ad gives 100.
                             _profile.PTotalCoin = _profile.PTotalCoin + App.DailyAdsCoin;
-                            msg = "Hesabına " + (100 + App.DailyAdsCoin) + " coin eklendi.";
+                            msg = "Hesabına " + (App.WatchAdsCoin + App.DailyAdsCoin) + " coin eklendi.";
                             msg = msg + Environment.NewLine + "Her gün ilk izlediğin reklamda hesabına günlük " + App.DailyAdsCoin + " coin eklenecek.";
                         }
                     }

@@ -86,7 +86,7 @@ namespace ConquerTheWorld.Views
                     SQLiteManager manager = new SQLiteManager();
                     // The base 100 coins. With a DailyAdsCoin of 50, a first ad of the day adds
                     // 150 in total.
-                    _profile.PTotalCoin += 100;
+                    _profile.PTotalCoin += App.WatchAdsCoin;
                     string msg = "Hesabına 100 coin eklendi.";
 
                     DailyProcess _dp = manager.DailyProcess_Get();
@@ -98,7 +98,7 @@ namespace ConquerTheWorld.Views
                         {
                             _dp.DPAdsIsCompleted = (int)Numbers.YapildiYapilmadi.yapildi;
                             _profile.PTotalCoin += App.DailyAdsCoin;
-                            msg = "Hesabına " + (100 + App.DailyAdsCoin).ToString() + " coin eklendi.";
+                            msg = "Hesabına " + (App.WatchAdsCoin + App.DailyAdsCoin).ToString() + " coin eklendi.";
                             msg += System.Environment.NewLine + "Her gün ilk izlediğin reklamda hesabına günlük " + App.DailyAdsCoin.ToString() + " coin eklenecek.";
                         }
                     }
