@@ -4,13 +4,13 @@ namespace ConquerTheWorld.Views
 {
     public partial class CountryListPage : ContentPage
     {
-        class WRS
+        class WarRow
         {
             public int ID { get; set; }
-            public string WM { get; set; }
-            public string WD { get; set; }
-            public string WS { get; set; }
-            public Color WC { get; set; }
+            public string Name { get; set; }
+            public string Date { get; set; }
+            public string Status { get; set; }
+            public Color StatusColor { get; set; }
         }
 
         /// <summary>
@@ -32,9 +32,9 @@ namespace ConquerTheWorld.Views
                     FontSize = 12,
                     TextColor = lightText
                 };
-                // Binding paths are plain strings; renaming a WRS property without changing them
+                // Binding paths are plain strings; renaming a WarRow property without changing them
                 // here leaves the label empty without any error.
-                nameLabel.SetBinding(Label.TextProperty, "WM");
+                nameLabel.SetBinding(Label.TextProperty, "Name");
                 Grid.SetColumn(nameLabel, 0);
                 Grid.SetRow(nameLabel, 0);
                 grid.Children.Add(nameLabel);
@@ -45,7 +45,7 @@ namespace ConquerTheWorld.Views
                     FontSize = 12,
                     TextColor = lightText
                 };
-                dateLabel.SetBinding(Label.TextProperty, "WD");
+                dateLabel.SetBinding(Label.TextProperty, "Date");
                 // No ColumnDefinitions are added, so columns 1 and 2 are created implicitly with
                 // star width, splitting the row into equal thirds.
                 Grid.SetColumn(dateLabel, 1);
@@ -59,8 +59,8 @@ namespace ConquerTheWorld.Views
                 };
                 // Status is the only label bound to a colour from the item, so each war's status
                 // can take its own colour while the name and date stay light.
-                statusLabel.SetBinding(Label.TextProperty, "WS");
-                statusLabel.SetBinding(Label.TextColorProperty, "WC");
+                statusLabel.SetBinding(Label.TextProperty, "Status");
+                statusLabel.SetBinding(Label.TextColorProperty, "StatusColor");
                 Grid.SetColumn(statusLabel, 2);
                 Grid.SetRow(statusLabel, 0);
                 grid.Children.Add(statusLabel);

@@ -67,7 +67,7 @@ namespace ConquerTheWorld.Views
             _profile = manager.MyProfile_Get();
             LoadTopBar();
             //WARS
-            List<WRS> listsource = new List<WRS>();
+            List<WarRow> listsource = new List<WarRow>();
             List<Wars> nowwar = manager.Wars_All();
             foreach (Wars item in nowwar)
             {
@@ -128,15 +128,15 @@ namespace ConquerTheWorld.Views
                         cntrname = item.WMatch;
                     }
                     cntrname = cntrname + " " + Resx.AppResources.CLPMucadelesi;
-                    WRS wrs = new WRS
+                    WarRow warRow = new WarRow
                     {
                         ID = item.ID,
-                        WM = cntrname,
-                        WD = item.WDate,
-                        WS = strwt,
-                        WC = strwc
+                        Name = cntrname,
+                        Date = item.WDate,
+                        Status = strwt,
+                        StatusColor = strwc
                     };
-                    listsource.Add(wrs);
+                    listsource.Add(warRow);
                 }
             }
             lstWars.BindingContext = listsource;
@@ -147,7 +147,7 @@ namespace ConquerTheWorld.Views
         {
             if (e.SelectedItem != null)
             {
-                WRS selectedwars = (WRS)e.SelectedItem;
+                WarRow selectedwars = (WarRow)e.SelectedItem;
                 if (selectedwars != null)
                 {
                     string strDst = "";
@@ -211,7 +211,7 @@ namespace ConquerTheWorld.Views
                         strDst = strDst + Resx.AppResources.CLPAldigineksuresayisi + war.WAdditionalTimeCount;
                     }
                     manager.Dispose();
-                    DisplayAlert(selectedwars.WM, strDst, Resx.AppResources.GenelButonTamam);
+                    DisplayAlert(selectedwars.Name, strDst, Resx.AppResources.GenelButonTamam);
                 }
             }
             lstWars.SelectedItem = null;
