@@ -880,21 +880,21 @@ namespace ConquerTheWorld.Helper
             string _win_description = GetWinText(_war);
             string _lose_description = GetLoseText(_war);
 
-            bool _nullWin = true;
+            bool _hasWin = true;
             if (_win_description.Contains("kaybı yok"))
-                _nullWin = false;
+                _hasWin = false;
 
             if (_win_description == "")
-                _nullWin = false;
+                _hasWin = false;
 
-            bool _nullLose = true;
+            bool _hasLose = true;
             if (_lose_description.Contains("kaybın yok"))
-                _nullLose = false;
+                _hasLose = false;
 
             if (_lose_description == "")
-                _nullLose = false;
+                _hasLose = false;
 
-            if (!_nullWin && !_nullLose)
+            if (!_hasWin && !_hasLose)
             {
                 _war_description += "Her iki tarafında henüz kaybı yok.";
             }

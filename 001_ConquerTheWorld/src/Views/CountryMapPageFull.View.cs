@@ -238,7 +238,7 @@ namespace ConquerTheWorld.Views
             
             grdMoney.Padding = new Thickness(0, 0, 0, 0);
             
-            StackLayout ott = new StackLayout
+            StackLayout slLineTop = new StackLayout
             {
                 Orientation = StackOrientation.Horizontal,
                 Padding = new Thickness(0, 0, 0, 0),
@@ -262,23 +262,23 @@ namespace ConquerTheWorld.Views
                 }
             };
 
-            Label O1Right = new Label { Text = "Ülke Adı", TextColor = Color.FromRgb(236, 239, 241), HorizontalTextAlignment = TextAlignment.Start, FontSize = 12 };
-            grdMainHeaderList.Children.Add(O1Right, 0, 0);
+            Label lblHeaderCountry = new Label { Text = "Ülke Adı", TextColor = Color.FromRgb(236, 239, 241), HorizontalTextAlignment = TextAlignment.Start, FontSize = 12 };
+            grdMainHeaderList.Children.Add(lblHeaderCountry, 0, 0);
 
-            Label O2Right = new Label { Text = "Çok Mutlu", TextColor = Color.FromRgb(236, 239, 241), HorizontalTextAlignment = TextAlignment.Center, FontSize = 12 };
-            grdMainHeaderList.Children.Add(O2Right, 1, 0);
+            Label lblHeaderVHappy = new Label { Text = "Çok Mutlu", TextColor = Color.FromRgb(236, 239, 241), HorizontalTextAlignment = TextAlignment.Center, FontSize = 12 };
+            grdMainHeaderList.Children.Add(lblHeaderVHappy, 1, 0);
 
-            Label O3Right = new Label { Text = "Mutlu", TextColor = Color.FromRgb(236, 239, 241), HorizontalTextAlignment = TextAlignment.Center, FontSize = 12 };
-            grdMainHeaderList.Children.Add(O3Right, 2, 0);
+            Label lblHeaderHappy = new Label { Text = "Mutlu", TextColor = Color.FromRgb(236, 239, 241), HorizontalTextAlignment = TextAlignment.Center, FontSize = 12 };
+            grdMainHeaderList.Children.Add(lblHeaderHappy, 2, 0);
 
-            Label O4Right = new Label { Text = "Kararsz", TextColor = Color.FromRgb(236, 239, 241), HorizontalTextAlignment = TextAlignment.Center, FontSize = 12 };
-            grdMainHeaderList.Children.Add(O4Right, 3, 0);
+            Label lblHeaderUnstable = new Label { Text = "Kararsz", TextColor = Color.FromRgb(236, 239, 241), HorizontalTextAlignment = TextAlignment.Center, FontSize = 12 };
+            grdMainHeaderList.Children.Add(lblHeaderUnstable, 3, 0);
 
-            Label O5Right = new Label { Text = "Mutsuz", TextColor = Color.FromRgb(236, 239, 241), HorizontalTextAlignment = TextAlignment.Center, FontSize = 12 };
-            grdMainHeaderList.Children.Add(O5Right, 4, 0);
+            Label lblHeaderSad = new Label { Text = "Mutsuz", TextColor = Color.FromRgb(236, 239, 241), HorizontalTextAlignment = TextAlignment.Center, FontSize = 12 };
+            grdMainHeaderList.Children.Add(lblHeaderSad, 4, 0);
 
-            Label O6Right = new Label { Text = "Çok Mutsuz", TextColor = Color.FromRgb(236, 239, 241), HorizontalTextAlignment = TextAlignment.Center, FontSize = 12 };
-            grdMainHeaderList.Children.Add(O6Right, 5, 0);
+            Label lblHeaderVSad = new Label { Text = "Çok Mutsuz", TextColor = Color.FromRgb(236, 239, 241), HorizontalTextAlignment = TextAlignment.Center, FontSize = 12 };
+            grdMainHeaderList.Children.Add(lblHeaderVSad, 5, 0);
 
 
             lstCountries.SetBinding(ListView.ItemsSourceProperty, ".");
@@ -387,7 +387,7 @@ namespace ConquerTheWorld.Views
                     lstCountries
                 }
             };
-            StackLayout ott2 = new StackLayout
+            StackLayout slLineBottom = new StackLayout
             {
                 Orientation = StackOrientation.Horizontal,
                 Padding = new Thickness(0, 0, 0, 0),
@@ -876,9 +876,9 @@ namespace ConquerTheWorld.Views
                 Children =
                 {
                     {grdMoney,0,0},
-                    {ott,0,1},
+                    {slLineTop,0,1},
                     {lstlayout,0,2},
-                    {ott2,0,3},
+                    {slLineBottom,0,3},
                     {grdBackCountryHeader,0,4},
                     {pgPopInfo,0,1,0,5},
                     {pgPopCountry,0,1,0,5},

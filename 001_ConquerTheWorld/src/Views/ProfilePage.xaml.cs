@@ -45,9 +45,9 @@ namespace ConquerTheWorld.Views
             lblprofilecoin.GestureRecognizers.Add(tap);
             LoadData();
 
-            string xx = AppResources.PPBilgilendirmeYazisi1;
-            if (App.Nckname != "") { xx = App.Nckname + AppResources.PPBilgilendirmeYazisi2; }
-            DetailText(xx, 1);
+            string txtBilgilendirme = AppResources.PPBilgilendirmeYazisi1;
+            if (App.Nckname != "") { txtBilgilendirme = App.Nckname + AppResources.PPBilgilendirmeYazisi2; }
+            DetailText(txtBilgilendirme, 1);
         }
 
         private MyProfile _profile = null;

@@ -493,12 +493,12 @@ namespace ConquerTheWorld.Views
                         _kaybedeceginulke = LoseAll.Where(x => x.ID != _profile.PCountryID && x.CIsHalfLose == 1).FirstOrDefault();
                         if (_kaybedeceginulke == null)
                         {
-                            var _myownoneplx = LoseAll.Where(x => x.ID != _profile.PCountryID && x.CIsHalfLose == 0 && x.CSad == 0 && x.CVSad == 0).ToList();
-                            if (_myownoneplx.Count > 0)
+                            var _nosadcountrys = LoseAll.Where(x => x.ID != _profile.PCountryID && x.CIsHalfLose == 0 && x.CSad == 0 && x.CVSad == 0).ToList();
+                            if (_nosadcountrys.Count > 0)
                             {
                                 Random r = new Random();
-                                int x = r.Next(0, _myownoneplx.Count);
-                                _kaybedeceginulke = _myownoneplx[x];
+                                int x = r.Next(0, _nosadcountrys.Count);
+                                _kaybedeceginulke = _nosadcountrys[x];
                             }
                             else
                             { _kaybedeceginulke = manager.Country_ByID(_profile.PCountryID); }

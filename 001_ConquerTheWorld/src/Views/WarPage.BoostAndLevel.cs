@@ -267,9 +267,9 @@ namespace ConquerTheWorld.Views
                     // A boosted country is no longer half lost, and its lose record for war 0 is
                     // removed.
                     _cntryUpgradeEmoji.CIsHalfLose = 0;
-                    LoseCountry liwwidlcid = manager.LoseCountry_GetByWarIDandLCID(0, _cntryUpgradeEmoji.ID);
-                    if (liwwidlcid != null)
-                        manager.Delete<LoseCountry>(liwwidlcid.ID);
+                    LoseCountry _lcountry = manager.LoseCountry_GetByWarIDandLCID(0, _cntryUpgradeEmoji.ID);
+                    if (_lcountry != null)
+                        manager.Delete<LoseCountry>(_lcountry.ID);
                     int r = manager.Update<Country>(_cntryUpgradeEmoji);
                     // r is overwritten here, so only a successful profile save triggers the
                     // refresh below.
@@ -474,9 +474,9 @@ namespace ConquerTheWorld.Views
                         _cntryAdsUpgradeVHappy.CIsHalfLose = 0;
                         // The country's own coin value is reset as part of the upgrade.
                         _cntryAdsUpgradeVHappy.CCoin = 0;
-                        LoseCountry liwwidlcid = manager.LoseCountry_GetByWarIDandLCID(0, _cntryAdsUpgradeVHappy.ID);
-                        if (liwwidlcid != null)
-                            manager.Delete<LoseCountry>(liwwidlcid.ID);
+                        LoseCountry _lcountry = manager.LoseCountry_GetByWarIDandLCID(0, _cntryAdsUpgradeVHappy.ID);
+                        if (_lcountry != null)
+                            manager.Delete<LoseCountry>(_lcountry.ID);
                         r = manager.Update<Country>(_cntryAdsUpgradeVHappy);
                         if (r != 0)
                         {

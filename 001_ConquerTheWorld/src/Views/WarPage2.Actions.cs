@@ -120,10 +120,10 @@ namespace ConquerTheWorld.Views
                                                     // removed because the reset below brings it back.
                                                     if (vh == 0 && h == 0 && un == 0 && s == 0 && vs > 0)
                                                     {
-                                                        LoseCountry lcfmanager = manager.LoseCountry_GetByWarIDandLCID(0, item.ID);
-                                                        if (lcfmanager != null)
+                                                        LoseCountry locn = manager.LoseCountry_GetByWarIDandLCID(0, item.ID);
+                                                        if (locn != null)
                                                         {
-                                                            manager.Delete<LoseCountry>(lcfmanager.ID);
+                                                            manager.Delete<LoseCountry>(locn.ID);
                                                         }
                                                     }
 
@@ -168,10 +168,10 @@ namespace ConquerTheWorld.Views
                                                     int vh = item.CVHappy, h = item.CHappy, un = item.CUnStable, s = item.CSad, vs = item.CVSad;
                                                     if (vh == 0 && h == 0 && un == 0 && s == 0 && vs > 0)
                                                     {
-                                                        LoseCountry lcfmanager = manager.LoseCountry_GetByWarIDandLCID(0, item.ID);
-                                                        if (lcfmanager != null)
+                                                        LoseCountry locn = manager.LoseCountry_GetByWarIDandLCID(0, item.ID);
+                                                        if (locn != null)
                                                         {
-                                                            manager.Delete<LoseCountry>(lcfmanager.ID);
+                                                            manager.Delete<LoseCountry>(locn.ID);
                                                         }
                                                     }
 
@@ -211,10 +211,10 @@ namespace ConquerTheWorld.Views
                                                     int vh = item.CVHappy, h = item.CHappy, un = item.CUnStable, s = item.CSad, vs = item.CVSad;
                                                     if (vh == 0 && h == 0 && un == 0 && s == 0 && vs > 0)
                                                     {
-                                                        LoseCountry lcfmanager = manager.LoseCountry_GetByWarIDandLCID(0, item.ID);
-                                                        if (lcfmanager != null)
+                                                        LoseCountry locn = manager.LoseCountry_GetByWarIDandLCID(0, item.ID);
+                                                        if (locn != null)
                                                         {
-                                                            manager.Delete<LoseCountry>(lcfmanager.ID);
+                                                            manager.Delete<LoseCountry>(locn.ID);
                                                         }
                                                     }
 
@@ -251,10 +251,10 @@ namespace ConquerTheWorld.Views
                                                     int vh = item.CVHappy, h = item.CHappy, un = item.CUnStable, s = item.CSad, vs = item.CVSad;
                                                     if (vh == 0 && h == 0 && un == 0 && s == 0 && vs > 0)
                                                     {
-                                                        LoseCountry lcfmanager = manager.LoseCountry_GetByWarIDandLCID(0, item.ID);
-                                                        if (lcfmanager != null)
+                                                        LoseCountry locn = manager.LoseCountry_GetByWarIDandLCID(0, item.ID);
+                                                        if (locn != null)
                                                         {
-                                                            manager.Delete<LoseCountry>(lcfmanager.ID);
+                                                            manager.Delete<LoseCountry>(locn.ID);
                                                         }
                                                     }
 

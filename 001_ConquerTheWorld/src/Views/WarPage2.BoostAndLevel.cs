@@ -145,7 +145,7 @@ namespace ConquerTheWorld.Views
                 int boostuse = 0;
                 if (_cntryUpgradeEmoji != null)
                 {
-                    string emojisad = "emojivhappy.png";
+                    string boostemote = "emojivhappy.png";
                     // PLevel holds text like "Seviye N". The word is stripped and the rest parsed
                     // as an int. Any other format makes Convert.ToInt32 throw.
                     int pcurrarank = Convert.ToInt32(_profile.PLevel.Replace("Seviye", "").Trim());
@@ -153,11 +153,11 @@ namespace ConquerTheWorld.Views
                     #region Emojiset
                     if (pcurrarank == 1)
                     {
-                        emojisad = "emojivhappy.png";
+                        boostemote = "emojivhappy.png";
                     }
                     else if (pcurrarank == 2)
                     {
-                        emojisad = "emojihappy.png";
+                        boostemote = "emojihappy.png";
                         // boostuse 2 means nothing remains below the mood the player's level can
                         // reach in one step. The page then offers the paid full upgrade instead of
                         // single-step boosting.
@@ -166,13 +166,13 @@ namespace ConquerTheWorld.Views
                     }
                     else if (pcurrarank == 3)
                     {
-                        emojisad = "emojiunstable.png";
+                        boostemote = "emojiunstable.png";
                         if (_cntryUpgradeEmoji.CSad == 0 && _cntryUpgradeEmoji.CVSad == 0)
                         { boostuse = 2; }
                     }
                     else if (pcurrarank >= 4)
                     {
-                        emojisad = "emojisad.png";
+                        boostemote = "emojisad.png";
                         if (_cntryUpgradeEmoji.CVSad == 0)
                         { boostuse = 2; }
                     }
@@ -238,7 +238,7 @@ namespace ConquerTheWorld.Views
                         manager.CountryLastUpgrade_DeleteAll();
                         ShowPopup("PopUpBoostAds");
                         btnpopupboostadsupgrade.IsVisible = true;
-                        imgpopupboostads.Source = emojisad;
+                        imgpopupboostads.Source = boostemote;
                         string lasttext = GetUpgradeEmojiText();
                         _cntryAdsUpgradeVHappy = _cntryUpgradeEmoji;
                         string cntryname = "";

@@ -164,12 +164,12 @@ namespace ConquerTheWorld.Views
         /// </summary>
         private void onPopUpInfoShow(Object sender, EventArgs e)
         {
-            bool _ByMe = false;
+            bool _wasVisible = false;
             if (PopUpInfo.IsVisible)
             {
-                _ByMe = true;
+                _wasVisible = true;
             }
-            if (_ByMe)
+            if (_wasVisible)
             {
                 PopUpInfo.IsVisible = false;
             }
