@@ -48,9 +48,7 @@ namespace ConquerTheWorld.Localization
                     typeof(TranslateExtension).GetTypeInfo().Assembly);
 
             // GetString returns null when the key is missing from the resource file.
-            string ttt = resmgr.GetString(Text, ci);
-
-            return ttt;
+            return resmgr.GetString(Text, ci);
         }
     }
 }

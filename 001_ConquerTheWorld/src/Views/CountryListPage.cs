@@ -201,8 +201,7 @@ namespace ConquerTheWorld.Views
                             {
                                 strDst = App.Nckname;
                             }
-                            string strwon = CommonActions.GetWinLoseText(war);
-                            strDst = strDst + strwon;
+                            strDst = strDst + CommonActions.GetWinLoseText(war);
                         }
                         strDst = strDst + Environment.NewLine;
                         strDst = strDst + Resx.AppResources.CLPBitirmengerekensure + war.WStartTime + " " + Resx.AppResources.Genelsaniye + Environment.NewLine;

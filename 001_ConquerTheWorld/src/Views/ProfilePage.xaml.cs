@@ -77,8 +77,7 @@ namespace ConquerTheWorld.Views
                     lvl.Add(lvlModel);
                 }
                 pckrSeviye.ItemsSource = lvl;
-                var lvllst = lvl.Where(x => x.PLVLName == _profile.PLevel).FirstOrDefault();
-                pckrSeviye.SelectedItem = lvllst;
+                pckrSeviye.SelectedItem = lvl.Where(x => x.PLVLName == _profile.PLevel).FirstOrDefault();
                 txtName.Text = _profile.PName;
                 if (_profile.PSex != "")
                 {

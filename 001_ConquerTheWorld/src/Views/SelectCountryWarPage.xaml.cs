@@ -88,8 +88,7 @@ namespace ConquerTheWorld.Views
                         {
                             detailmsg += _war.WMatch + " ile anlaşma imzaladın. ";
                         }
-                         string detailstatus = CommonActions.GetWinLoseText(_war);
-                        detailmsg += detailstatus; 
+                        detailmsg += CommonActions.GetWinLoseText(_war);
                         detailmsg += " Dünyayı mutlulukla fethedebilmek için mücadeleye devam et!";
 
                     }

@@ -25,8 +25,7 @@ namespace ConquerTheWorld.Views
                     return;
                 }
 
-                var roomProductId = productId;
-                var purchase = await billing.PurchaseAsync(roomProductId, ItemType.InAppPurchase,
+                var purchase = await billing.PurchaseAsync(productId, ItemType.InAppPurchase,
                                                            App.CoinDevId, null);
                 //possibility that a null came through.
 

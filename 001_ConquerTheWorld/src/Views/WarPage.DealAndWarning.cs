@@ -393,8 +393,7 @@ namespace ConquerTheWorld.Views
                     // The remaining seconds are read back from the label as "mm:ss", for example
                     // "01:25" gives 85 seconds. A label without ':' makes arry[1] throw; Split
                     // always returns at least one element, so the else branch never runs.
-                    var _time = lblTime.Text;
-                    var arry = _time.Split(':');
+                    var arry = lblTime.Text.Split(':');
                     if (arry.Length != 0)
                         _second = Convert.ToInt32(arry[0]) * 60 + Convert.ToInt32(arry[1]);
                     else

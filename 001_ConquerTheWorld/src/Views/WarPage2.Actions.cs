@@ -142,7 +142,7 @@ namespace ConquerTheWorld.Views
                                                     item.CCoin = 0;
                                                     manager.Update(item);
                                                 }
-                                                // This overwrites the running total from line 80
+                                                // This overwrites the running total added above
                                                 // with the recomputed sum, which already includes
                                                 // the captured country.
                                                 _profile.PTotalVHappy = change;
@@ -830,8 +830,7 @@ namespace ConquerTheWorld.Views
                     {
                         for (int i = 0; i < ifor && i < App._LCList.Count; i++)
                         {
-                            Country gulg = App._LCList[i];
-                            lstOur.Add(gulg);
+                            lstOur.Add(App._LCList[i]);
                         }
                     }
                 }
@@ -842,8 +841,7 @@ namespace ConquerTheWorld.Views
                     {
                         for (int i = 0; i < ifor && i < App._LCList.Count; i++)
                         {
-                            Country gulg = App._LCList[i];
-                            lstOur.Add(gulg);
+                            lstOur.Add(App._LCList[i]);
                         }
                     }
                 }
@@ -854,8 +852,7 @@ namespace ConquerTheWorld.Views
                     {
                         for (int i = 0; i < ifor && i < App._LCList.Count; i++)
                         {
-                            Country gulg = App._LCList[i];
-                            lstOur.Add(gulg);
+                            lstOur.Add(App._LCList[i]);
                         }
                     }
                 }
@@ -866,8 +863,7 @@ namespace ConquerTheWorld.Views
                     {
                         for (int i = 0; i < ifor && i < App._LCList.Count; i++)
                         {
-                            Country gulg = App._LCList[i];
-                            lstOur.Add(gulg);
+                            lstOur.Add(App._LCList[i]);
                         }
                     }
                 }
